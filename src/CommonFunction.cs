@@ -1911,7 +1911,7 @@ public class CommonFunction
     /// <summary>
     /// サイズや位置をあわせる
     /// </summary>
-    public static void CopySize(GameObject toObj, GameObject fromObj, Transform setParent)
+    public static void CopySize(GameObject toObj, GameObject fromObj, Transform setParent = null)
     {
         RectTransform toRect = toObj.GetComponent<RectTransform>();
         RectTransform fromRect = fromObj.GetComponent<RectTransform>();
@@ -1920,7 +1920,7 @@ public class CommonFunction
     /// <summary>
     /// サイズや位置をあわせる
     /// </summary>
-    public static void CopySize(RectTransform toRect, GameObject fromObj, Transform setParent)
+    public static void CopySize(RectTransform toRect, GameObject fromObj, Transform setParent = null)
     {
         RectTransform fromRect = fromObj.GetComponent<RectTransform>();
         CopySize(toRect, fromRect, setParent);
@@ -1928,7 +1928,7 @@ public class CommonFunction
     /// <summary>
     /// サイズや位置をあわせる
     /// </summary>
-    public static void CopySize(RectTransform toRect, RectTransform fromRect, Transform setParent)
+    public static void CopySize(RectTransform toRect, RectTransform fromRect, Transform setParent = null)
     {
         // The parent is set with worldPositionStays false, so the copied local values below match
         // toRect's values within the new parent.
@@ -2343,6 +2343,15 @@ public class CommonFunction
         Serif11 = 262144,
         Serif12 = 524288,
         Serif13 = 1048576,
+    }
+    /// <summary>
+    /// 効果音の再生チャンネル（EffectManagerのチャンネル番号）
+    /// </summary>
+    public static class EffectCh
+    {
+        public const int Confirm = 0;
+        public const int Button = 1;
+        public const int CloseJingle = 2;
     }
     public enum BgmNo
     {

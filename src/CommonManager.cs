@@ -49,6 +49,9 @@ public class CommonManager : ManagerBase
 
     public static CommonManager main;
 
+    //効果音の再生チャンネル
+    public enum EseType { main = 0 };
+
     HomeManager myHomeManager;
     ShopManager myShopManager;
 
@@ -400,7 +403,7 @@ public class CommonManager : ManagerBase
     private IEnumerator ChangeSceneMainRoutine(string nowSceneName, string nextSceneName)
     {
 
-        CommonManager.BeginLoad();
+        BeginLoad();
 
         //unload scene
         isUnloaded = false;

@@ -498,8 +498,8 @@ public partial class HomeManager : ManagerBase
         this.HideAllWindows();
 
         // The previous mode is recorded before switching back to the farm.
-        this.CommonManager.PrevActionMode = this.CommonManager.NowActionMode;
-        this.CommonManager.NowActionMode = CommonFunction.ActionMode.Farm;
+        CommonManager.PrevActionMode = CommonManager.NowActionMode;
+        CommonManager.NowActionMode = CommonFunction.ActionMode.Farm;
 
         this.SetButtonBarEnable(true);
 

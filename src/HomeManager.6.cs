@@ -57,28 +57,28 @@ public partial class HomeManager : ManagerBase
 				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll;
 				break;
 			case ItemListDisplayMode.Wig:
-				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)ItemKbn_eConst.Wig);
+				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Wig);
 				break;
 			case ItemListDisplayMode.Eye:
-				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)ItemKbn_eConst.Eye);
+				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Eye);
 				break;
 			case ItemListDisplayMode.Wear:
-				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)ItemKbn_eConst.Wear);
+				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Wear);
 				break;
 			case ItemListDisplayMode.Bottoms:
-				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)ItemKbn_eConst.Bottoms);
+				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Bottoms);
 				break;
 			case ItemListDisplayMode.Shoes:
-				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)ItemKbn_eConst.Shoes);
+				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Shoes);
 				break;
 			case ItemListDisplayMode.Seed:
-				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)ItemKbn_eConst.Seed);
+				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Seed);
 				break;
 			case ItemListDisplayMode.Yasai:
-				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)ItemKbn_eConst.Yasai);
+				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Yasai);
 				break;
 			case ItemListDisplayMode.Item:
-				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)ItemKbn_eConst.Item);
+				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll.FindAll(val => val.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.SpecialItem);
 				break;
 			default:
 				this.objItemListControls.tListFiltered = this.objItemListControls.tListAll;
@@ -332,35 +332,35 @@ public partial class HomeManager : ManagerBase
 			case ItemListShowMode.Library_Shoes:                                                //図鑑-着替え(スニーカーなど)用
 				if (mode == ItemListShowMode.Library_Seed)
 				{
-					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Seed + " ", "ItemNo");
+					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Seed + " ", "ItemNo");
 				}
 				if (mode == ItemListShowMode.Library_Yasai)
 				{
-					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Yasai + " ", "ItemNo");
+					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Yasai + " ", "ItemNo");
 				}
 				if (mode == ItemListShowMode.Library_Item)
 				{
-					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Item + " ", "ItemNo");
+					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.SpecialItem + " ", "ItemNo");
 				}
 				if (mode == ItemListShowMode.Library_Wig)
 				{
-					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Wig + " ", "ItemNo");
+					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Wig + " ", "ItemNo");
 				}
 				if (mode == ItemListShowMode.Library_Eye)
 				{
-					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Eye + " ", "ItemNo");
+					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Eye + " ", "ItemNo");
 				}
 				if (mode == ItemListShowMode.Library_Wear)
 				{
-					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Wear + " ", "ItemNo");
+					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Wear + " ", "ItemNo");
 				}
 				if (mode == ItemListShowMode.Library_Bottoms)
 				{
-					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Bottoms + " ", "ItemNo");
+					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Bottoms + " ", "ItemNo");
 				}
 				if (mode == ItemListShowMode.Library_Shoes)
 				{
-					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Shoes + " ", "ItemNo");
+					rItems = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Shoes + " ", "ItemNo");
 				}
 				yield return null;
 				// Catalogue entries come from master records, so they include items the player
@@ -440,39 +440,39 @@ public partial class HomeManager : ManagerBase
 		switch (mode)
 		{
 			case ItemListShowMode.Costume:                                                      //着替え(ホームより)用
-				ItemKbns.Add((int)ItemKbn_eConst.Wig);                                          //着替え
-				ItemKbns.Add((int)ItemKbn_eConst.Eye);                                          //着替え
-				ItemKbns.Add((int)ItemKbn_eConst.Wear);                                         //着替え
-				ItemKbns.Add((int)ItemKbn_eConst.Bottoms);                                      //着替え
-				ItemKbns.Add((int)ItemKbn_eConst.Shoes);                                        //着替え
+				ItemKbns.Add((int)CommonFunction.ItemKbnEnum.Wig);                                          //着替え
+				ItemKbns.Add((int)CommonFunction.ItemKbnEnum.Eye);                                          //着替え
+				ItemKbns.Add((int)CommonFunction.ItemKbnEnum.Wear);                                         //着替え
+				ItemKbns.Add((int)CommonFunction.ItemKbnEnum.Bottoms);                                      //着替え
+				ItemKbns.Add((int)CommonFunction.ItemKbnEnum.Shoes);                                        //着替え
 				sqlWhereCond = CommonFunction.CreateSql_Where(ItemKbns, "ItemKbn");
 				recRs = this.myDBManager.SelectRItemList(sqlWhereCond);							//全アイテムのうちItemKbnで絞り込む
 				recEs = this.myDBManager.SelectEItemSimpleList(CommonFunction.CreateSql_Where(recRs));	//持ってるアイテムの内，全アイテムの絞込条件にマッチしたもののみ
 				break;
 			case ItemListShowMode.Seed:                                                         //種(ホームより)用
-				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Seed + " ");			//全アイテムのうち種のみ
+				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Seed + " ");			//全アイテムのうち種のみ
 				recEs = this.myDBManager.SelectEItemSimpleList(CommonFunction.CreateSql_Where(recRs));   //持ってるアイテムの内，全アイテムの絞込条件にマッチしたもののみ
 				break;
 			case ItemListShowMode.Yasai:                                                        //野菜(ホームより)用
-				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Yasai + " ");		//全アイテムのうち野菜のみ
+				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Yasai + " ");		//全アイテムのうち野菜のみ
 				recEs = this.myDBManager.SelectEItemSimpleList(CommonFunction.CreateSql_Where(recRs));   //持ってるアイテムの内，全アイテムの絞込条件にマッチしたもののみ
 				break;
 			case ItemListShowMode.Item:                                                         //アイテム(ホームより)用
-				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Item + " ");		//全アイテムのうちアイテムのみ
+				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.SpecialItem + " ");		//全アイテムのうちアイテムのみ
 				recEs = this.myDBManager.SelectEItemSimpleList(CommonFunction.CreateSql_Where(recRs));   //持ってるアイテムの内，全アイテムの絞込条件にマッチしたもののみ
 				break;
 			case ItemListShowMode.Field:                                                        //フィールド(収穫より)用
-				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Seed + " ");			//全アイテムのうち種のみ
+				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Seed + " ");			//全アイテムのうち種のみ
 				recEs = this.myDBManager.SelectEItemSimpleList(CommonFunction.CreateSql_Where(recRs));   //持ってるアイテムの内，全アイテムの絞込条件にマッチしたもののみ
 				break;
 			case ItemListShowMode.Hiryo:                                                        //肥料(アイテムショップより)用
 				// Besides the whole Yasai category, specific ItemCds are added to the query with
 				// OR.
-				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Yasai + " or ItemCd = " + 10006 + " or ItemCd = " + 10007 + " or ItemCd = " + 30017 + " ");      //全アイテムのうち野菜とアイテムのうち肥料
+				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Yasai + " or ItemCd = " + 10006 + " or ItemCd = " + 10007 + " or ItemCd = " + 30017 + " ");      //全アイテムのうち野菜とアイテムのうち肥料
 				recEs = this.myDBManager.SelectEItemSimpleList(CommonFunction.CreateSql_Where(recRs));   //持ってるアイテムの内，全アイテムの絞込条件にマッチしたもののみ
 				break;
 			case ItemListShowMode.Sale:                                                         //ふるいに掛けて(出品仕分け)用
-				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)ItemKbn_eConst.Yasai + " or ItemCd = " + 10000 + " or ItemCd = " + 10001 + " or ItemCd = " + 10002 + " ");      //全アイテムのうち野菜とリストの3つ
+				recRs = this.myDBManager.SelectRItemList(" where ItemKbn = " + (int)CommonFunction.ItemKbnEnum.Yasai + " or ItemCd = " + 10000 + " or ItemCd = " + 10001 + " or ItemCd = " + 10002 + " ");      //全アイテムのうち野菜とリストの3つ
 				recEs = this.myDBManager.SelectEItemSimpleList(CommonFunction.CreateSql_Where(recRs));   //持ってるアイテムの内，全アイテムの絞込条件にマッチしたもののみ
 				break;
 			default:
@@ -655,7 +655,7 @@ public partial class HomeManager : ManagerBase
 	private void PageChangeButtonClicked(bool isNext)
 	{
 		// Clicks are ignored while the common manager is busy, which includes no sound.
-		if (this.CommonManager.IsBusy)
+		if (CommonManager.IsBusy)
 		{
 			return;
 		}

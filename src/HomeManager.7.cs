@@ -91,10 +91,10 @@ public partial class HomeManager : ManagerBase
 		// being viewed.
 		this.objItemListControls.nowPage = 1; 
 		ShowItemListData_OnePage(
-			ctrlCount: this.objItemListControls.ctrlCount,
-			nowUsingList: nowUsingList,
-			mode: this.objItemListControls.displayModeList[nowIndex],
-			sort: this.objItemListControls.orderMode);
+			ctrCount: this.objItemListControls.ctrlCount,
+			targetObjs: nowUsingList,
+			dispMode: this.objItemListControls.displayModeList[nowIndex],
+			orderMode: this.objItemListControls.orderMode);
 	}
 
 	/// <summary>
@@ -123,10 +123,10 @@ public partial class HomeManager : ManagerBase
 
 		this.objItemListControls.nowPage = 1; 
 		ShowItemListData_OnePage(
-			ctrlCount: this.objItemListControls.ctrlCount,
-			nowUsingList: nowUsingList,
-			mode: this.objItemListControls.displayMode,
-			sort: this.objItemListControls.orderModeList[nowIndex]
+			ctrCount: this.objItemListControls.ctrlCount,
+			targetObjs: nowUsingList,
+			dispMode: this.objItemListControls.displayMode,
+			orderMode: this.objItemListControls.orderModeList[nowIndex]
 		);
 	}
 
@@ -397,7 +397,7 @@ public partial class HomeManager : ManagerBase
 		if (this.objCommonControls.enableInfo_Hiryo == false) {
 			return;
 		}
-		this.OnButtonBar_Clicked((int)CommonFunction.LastTag.hiryo);
+		this.OnButtonBar_Clicked((int)CommonFunction.ButtnoKbn.Hiryo);
 	}
 
 	/// <summary>
@@ -1025,7 +1025,4 @@ public partial class HomeManager : ManagerBase
 
 #endregion
 
-#region Singleton instance
-	private static HomeManager main = null;
-#endregion
 }

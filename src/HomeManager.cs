@@ -190,6 +190,13 @@ public partial class HomeManager : ManagerBase
     /// </summary>
     private static HomeManager main = null;
 
+    /// <summary>
+    /// システム情報の種類（SetInformationStateで使用）
+    /// </summary>
+    private const int Information_Hiryo = 1;
+    private const int Information_Yasai = 2;
+    private const int Information_Bonus = 3;
+
     #endregion
 
     /// <summary>

@@ -1,0 +1,69 @@
+// The host's part (what the Unity player does): boot the first scene with a data folder, run frames,
+// press the mouse or a key, find live components, quit. Used by example/ and tests/.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        /// <summary>Starts a fresh run on the data folder and builds the first scene.</summary>
+        public static void Boot(string dataFolder, string firstScene = "scnCommon")
+        {
+            Engine.Reset();
+            Application.dataPath = dataFolder;
+            Application.quitting = false;
+            Application.openedUrls.Clear();
+            PlayerPrefs.Reset();
+            SceneLoader.LoadScene(firstScene);
+        }
+
+        /// <summary>Advances the simulated clock by that many seconds, in frames of 1/30 s.</summary>
+        public static void Advance(float seconds)
+        {
+            for (float t = 0; t < seconds - 0.0001f && !Application.quitting; t += Engine.FrameTime)
+            {
+                Engine.Frame(Engine.FrameTime);
+            }
+        }
+
+        /// <summary>Presses the mouse there for the next frame.</summary>
+        public static void PressMouse(float x, float y)
+        {
+            Input.mousePosition = new Vector3(x, y, 0);
+            Input.next.Add(KeyCode.Mouse0);
+        }
+
+        public static void PressKey(KeyCode key)
+        {
+            Input.next.Add(key);
+        }
+
+        /// <summary>The live (active, in a loaded scene) components of that type, in the order they were built.</summary>
+        public static List<Component> FindAll(Type type)
+        {
+            return Engine.objects.Where(g => g.activeInHierarchy)
+                .SelectMany(g => g.components).Where(type.IsInstanceOfType).ToList();
+        }
+
+        public static T Find<T>(int index = 0) where T : Component
+        {
+            List<Component> all = FindAll(typeof(T));
+            return index < all.Count ? (T)all[index] : null;
+        }
+
+        public static void Quit()
+        {
+            Application.Quit();
+        }
+
+        public static bool HasQuit { get { return Application.quitting; } }
+
+        /// <summary>Exceptions thrown by the game's messages and coroutines (Unity logs them and goes on).</summary>
+        public static IReadOnlyList<Exception> Errors { get { return Engine.errors; } }
+
+        /// <summary>The addresses OpenURL was given.</summary>
+        public static IReadOnlyList<string> OpenedUrls { get { return Application.openedUrls; } }
+    }
+}
