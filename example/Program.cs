@@ -86,7 +86,8 @@ static class Program
             index = int.Parse(typeName.Substring(bracket + 1, typeName.Length - bracket - 2));
             typeName = typeName.Substring(0, bracket);
         }
-        Type type = typeof(CommonManager).Assembly.GetType(typeName) ?? throw new ArgumentException("no type " + typeName);
+        Type type = typeof(CommonManager).Assembly.GetTypes().Concat(typeof(Host).Assembly.GetTypes())
+            .FirstOrDefault(t => t.Name == typeName) ?? throw new ArgumentException("no type " + typeName);
         List<Component> live = Host.FindAll(type);
         if (index >= live.Count)
         {
