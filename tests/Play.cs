@@ -48,3 +48,54 @@ static class Play
         Host.Advance(0.2f);
     }
 }
+
+static class Farm
+{
+    /// <summary>A named player with these items arrives at the farm and closes the first-visit window.</summary>
+    public static HomeManager Arrive(string folder = null, params int[] itemCds)
+    {
+        Play.Boot(folder);
+        ESTATUS status = Play.Db.SelectEStatus();
+        status.CharaName = "はなこ";
+        Play.Db.UpdateRecord(status);
+        foreach (int itemCd in itemCds)
+        {
+            Play.Db.UpdateRecord(new EITEM { ItemCd = itemCd, SeqNo = CommonFunction.GetNewSeqNo(Play.Db, itemCd) });
+        }
+        Host.Find<TitleManager>().OnTitleTap_Clicked();
+        Host.Advance(3);
+        InstantWindow first = Host.Find<InstantWindow>();
+        HomeManager home = Host.Find<HomeManager>();
+        if (first != null)
+        {
+            first.OnCloseButton_Clicked();
+            Host.Advance(1);
+            home.OnConfirm_OkButton_Clicked();
+        }
+        Host.Advance(2);
+        return home;
+    }
+
+    public static HomeItem ListedItem(int itemCd)
+    {
+        return Host.FindAll(typeof(HomeItem)).Cast<HomeItem>()
+            .FirstOrDefault(i => i.GetItem() != null && i.GetItem().recRITEM != null && i.GetItem().recRITEM.ItemCd == itemCd);
+    }
+
+    public static SeedItem Plot(int index)
+    {
+        return (SeedItem)Host.FindAll(typeof(SeedItem))[index];
+    }
+
+    /// <summary>Drags the listed item onto the plot, as the event system delivers it.</summary>
+    public static void DragOnto(HomeItem item, SeedItem plot)
+    {
+        HomeItemTapPanel panel = item.objTapPanel.GetComponent<HomeItemTapPanel>();
+        var drag = new UnityEngine.EventSystems.PointerEventData { pointerDrag = panel.gameObject, position = new Vector2(10, 10) };
+        panel.OnBeginDrag(drag);
+        panel.OnDrag(drag);
+        plot.OnDrop(drag);
+        panel.OnEndDrag(drag);
+        Host.Advance(1);
+    }
+}
