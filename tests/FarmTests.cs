@@ -5,9 +5,23 @@ using Xunit;
 public class FarmTests
 {
     [Fact]
-    public void PlantingASeedFromTheSeedWindowSetsThePlotsTime()
+    public void ArrivalShowsTheFarmMarksTheFirstVisitAndStartsTheGirlsLines()
     {
-        HomeManager home = Farm.Arrive(null, 1);
+        HomeManager home = Farm.Arrive();
+
+        Assert.Equal("はなこ", Play.Text("txtCharaName").text);
+        Assert.Equal("1,000", home.objCommonControls.txtCoin.text);
+        Assert.Equal("0", home.objCommonControls.txtSeed.text);
+        Assert.True(CommonManager.GetInstance().IsViewedTutorial(CommonFunction.TutorialCd.FirstBoot));
+        Assert.False(string.IsNullOrEmpty(home.objCommonControls.txtSerif.text));
+        Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString("MayQueenGirl1_date")));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void PlantingASeedFromTheSeedWindowSetsThePlotsTimeAndAPlantedPlotAsksFirst()
+    {
+        HomeManager home = Farm.Arrive(null, 1, 2);
         home.OnButtonBar_Clicked((int)CommonFunction.ButtnoKbn.Seed);
         Host.Advance(1);
 
@@ -18,6 +32,68 @@ public class FarmTests
         Assert.Equal(plot.GetItem().FieldNo, planted.FieldNo);
         Assert.Equal((1, 60), (planted.SeedItemCd, planted.OddSec));
         Assert.Empty(Play.Db.SelectEItemList(" where ItemCd = 1 ", "SeqNo"));
+
+        Farm.DragOnto(Farm.ListedItem(2), plot);
+        Assert.StartsWith("育てているタネがあります", Play.Text("txtMessage").text);
+        Assert.Equal(1, Play.Db.SelectESeedList().Single().SeedItemCd);
+        home.OnConfirm_YesButton_Clicked();
+        Host.Advance(1);
+        Assert.Equal((2, 300), (Play.Db.SelectESeedList().Single().SeedItemCd, Play.Db.SelectESeedList().Single().OddSec));
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void GrowthTimerTapsAndTheGrowBoardShortenThePlots()
+    {
+        HomeManager home = Farm.Arrive(null, 2);
+        SeedItem plot = Farm.Plant(home, 2, 0);
+        double start = plot.GetOddSec();
+
+        TSTATUS t = CommonManager.GetInstance().myTStatus;
+        double rate = home.GetHiryoRate() * t.GrowRate;
+        Host.Advance(4);
+        double afterTimer = plot.GetOddSec();
+        Assert.InRange(start - afterTimer, 3 * rate - 0.01, 4 * rate + 0.01);
+
+        plot.OnMouse_Clicked();
+        Assert.Equal(afterTimer - rate * t.TapValue, plot.GetOddSec(), 3);
+
+        home.OnButtonBar_Clicked((int)CommonFunction.ButtnoKbn.Grow);
+        Host.Advance(1);
+        double beforeBoard = plot.GetOddSec();
+        home.OnGrow_GrowButton_Clicked(2);
+        Host.Advance(0.5f);
+        Assert.Equal("不思議なタネが足りません。", Play.Text("txtMessage").text);
+        home.OnConfirm_OkButton_Clicked();
+        Assert.InRange(beforeBoard - plot.GetOddSec(), 0, rate + 0.01);
+
+        ESTATUS status = CommonManager.GetInstance().myStatus;
+        status.Seed = 5;
+        Play.Db.UpdateRecord(status);
+        home.OnGrow_GrowButton_Clicked(2);
+        Host.Advance(0.5f);
+        beforeBoard = plot.GetOddSec();
+        home.OnConfirm_YesButton_Clicked();
+        Host.Advance(0.1f);
+        Assert.InRange(beforeBoard - plot.GetOddSec(), 300 * 0.35 - 0.01, 300 * 0.35 + rate + 0.01);
+        Assert.Equal(3, Play.Db.SelectEStatus().Seed);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void ARipePlotIsHarvestedIntoItsVegetable()
+    {
+        HomeManager home = Farm.Arrive(null, 1);
+        SeedItem plot = Farm.Plant(home, 1, 0);
+        Host.Advance(125);
+        Assert.True(plot.CanGet);
+
+        plot.OnMouse_Clicked();
+        Host.Advance(3);
+
+        Assert.Single(Play.Db.SelectEItemList(" where ItemCd = 1001 ", "SeqNo"));
+        Assert.NotNull(Play.Db.SelectEItemHistory(1001));
+        Assert.Empty(Play.Db.SelectESeedList());
         Play.NoErrors();
     }
 }

@@ -98,4 +98,16 @@ static class Farm
         panel.OnEndDrag(drag);
         Host.Advance(1);
     }
+
+    /// <summary>Opens the seed window and drags the seed onto that plot.</summary>
+    public static SeedItem Plant(HomeManager home, int itemCd, int plotIndex)
+    {
+        home.OnButtonBar_Clicked((int)CommonFunction.ButtnoKbn.Seed);
+        Host.Advance(1);
+        SeedItem plot = Plot(plotIndex);
+        DragOnto(ListedItem(itemCd), plot);
+        home.OnSubWindow_CloseButton_Clicked();
+        Host.Advance(0.5f);
+        return plot;
+    }
 }
