@@ -51,8 +51,10 @@ public class FarmTests
 
         TSTATUS t = CommonManager.GetInstance().myTStatus;
         double rate = home.GetHiryoRate() * t.GrowRate;
+        float fertiliser = t.recEHIRYO.Hiryo;
         Host.Advance(4);
         double afterTimer = plot.GetOddSec();
+        Assert.True(t.recEHIRYO.Hiryo < fertiliser);
         Assert.InRange(start - afterTimer, 3 * rate - 0.01, 4 * rate + 0.01);
 
         plot.OnMouse_Clicked();
@@ -95,5 +97,66 @@ public class FarmTests
         Assert.NotNull(Play.Db.SelectEItemHistory(1001));
         Assert.Empty(Play.Db.SelectESeedList());
         Play.NoErrors();
+    }
+
+    [Fact]
+    public void RipePlotsAreHarvestedAllAtOnceFromTheInformation()
+    {
+        HomeManager home = Farm.Arrive(null, 1, 1);
+        Farm.Plant(home, 1, 0);
+        Farm.Plant(home, 1, 1);
+        Host.Advance(125);
+
+        home.OnInformation_CanGetSeed_Clicked();
+        Host.Advance(5);
+
+        Assert.Equal(2, Play.Db.SelectEItemList(" where ItemCd = 1001 ", "SeqNo").Count);
+        Assert.Empty(Play.Db.SelectESeedList());
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void ChosenVegetablesBecomeFertiliser()
+    {
+        HomeManager home = Farm.Arrive(null, 1001, 1001, 1002);
+        home.OnButtonBar_Clicked((int)CommonFunction.ButtnoKbn.Hiryo);
+        Host.Advance(1);
+
+        float stored = CommonManager.GetInstance().myTStatus.recEHIRYO.Hiryo;
+        home.OnFarm_HiryoSelAllButton_Clicked();
+        home.OnFarm_HiryoReleaseAllButton_Clicked();
+        Assert.Equal(stored.ToString("##0.0") + "L", home.objHiryoControls.txtBox_Now.text);
+        Farm.ListedItem(1001).OnItem_ChangeNumButton_Clicked(1);
+        Farm.ListedItem(1001).OnItem_ChangeNumButton_Clicked(1);
+        string shown = home.objHiryoControls.txtBox_Now.text;
+        Assert.Equal((stored + 0.2f).ToString("##0.0") + "L", shown);
+
+        home.OnFarm_HiryoDecideButton_Clicked();
+        Host.Advance(0.5f);
+        home.OnConfirm_YesButton_Clicked();
+        Host.Advance(2);
+
+        Assert.Empty(Play.Db.SelectEItemList(" where ItemCd = 1001 ", "SeqNo"));
+        Assert.Single(Play.Db.SelectEItemList(" where ItemCd = 1002 ", "SeqNo"));
+        Assert.Equal(shown, Play.Db.SelectEHiryo().Hiryo.ToString("##0.0") + "L");
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void TheFarmStateIsSavedOnLeavingAndARestartShowsTheSameFarm()
+    {
+        string folder = Play.NewFolder();
+        HomeManager home = Farm.Arrive(folder, 2);
+        SeedItem plot = Farm.Plant(home, 2, 0);
+        Host.Advance(10);
+        double left = plot.GetOddSec();
+        Host.Quit();
+        Assert.InRange(Play.Db.SelectESeedList().Single().OddSec, left - 1, left);
+
+        Play.Boot(folder);
+        Host.Find<TitleManager>().OnTitleTap_Clicked();
+        Host.Advance(3);
+        Assert.InRange(Farm.Plot(0).GetOddSec(), left - 3, left);
+        Assert.Equal(2, Farm.Plot(0).GetItem().recESEED.SeedItemCd);
     }
 }
