@@ -152,11 +152,13 @@ public class FarmTests
         double left = plot.GetOddSec();
         Host.Quit();
         Assert.InRange(Play.Db.SelectESeedList().Single().OddSec, left - 1, left);
+        PlayerPrefs.SetString("MayQueenGirl1_date", System.DateTime.Now.AddSeconds(-100).ToString("yyyy-MM-dd-HH-mm-ss"));
+        PlayerPrefs.Save();
 
         Play.Boot(folder);
         Host.Find<TitleManager>().OnTitleTap_Clicked();
         Host.Advance(3);
-        Assert.InRange(Farm.Plot(0).GetOddSec(), left - 3, left);
+        Assert.InRange(Farm.Plot(0).GetOddSec(), left - 106, left - 50);
         Assert.Equal(2, Farm.Plot(0).GetItem().recESEED.SeedItemCd);
     }
 }
