@@ -110,4 +110,32 @@ static class Farm
         Host.Advance(0.5f);
         return plot;
     }
+
+    /// <summary>Taps a listed item until it is chosen: once when the list already selected it, else twice.</summary>
+    public static void Choose(int itemCd)
+    {
+        HomeItem item = ListedItem(itemCd);
+        if (!item.IsActive())
+        {
+            item.OnShopItem_Clicked();
+            Host.Advance(0.2f);
+        }
+        item.OnShopItem_Clicked();
+        Host.Advance(0.5f);
+    }
+
+    /// <summary>Answers the open confirm window with Yes and lets its work run.</summary>
+    public static void Yes(HomeManager home)
+    {
+        Host.Advance(0.5f);
+        home.OnConfirm_YesButton_Clicked();
+        Host.Advance(2);
+    }
+
+    public static void SetStatus(System.Action<ESTATUS> change)
+    {
+        ESTATUS status = CommonManager.GetInstance().myStatus;
+        change(status);
+        Play.Db.UpdateRecord(status);
+    }
 }
