@@ -1,8 +1,9 @@
 // The host's part (what the Unity player does): boot the first scene with a data folder, run frames,
-// press the mouse or a key, find live components, quit. Used by example/ and tests/.
+// press the mouse or a key, find live components, pause and resume, quit. Used by example/ and tests/.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -12,11 +13,26 @@ namespace UnityEngine
         public static void Boot(string dataFolder, string firstScene = "scnCommon")
         {
             Engine.Reset();
+            ResetGameStatics();
             Application.dataPath = dataFolder;
             Application.quitting = false;
             Application.openedUrls.Clear();
             PlayerPrefs.Reset();
             SceneLoader.LoadScene(firstScene);
+        }
+
+        /// <summary>A new start is a new process for the game: its static fields begin again from their initial values.</summary>
+        static void ResetGameStatics()
+        {
+            const BindingFlags flags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            foreach (Type type in Assembly.Load("Game").GetTypes().Where(t => !t.ContainsGenericParameters))
+            {
+                foreach (FieldInfo field in type.GetFields(flags).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                {
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                }
+                type.TypeInitializer?.Invoke(null, null);
+            }
         }
 
         /// <summary>Advances the simulated clock by that many seconds, in frames of 1/30 s.</summary>
@@ -51,6 +67,12 @@ namespace UnityEngine
         {
             List<Component> all = FindAll(typeof(T));
             return index < all.Count ? (T)all[index] : null;
+        }
+
+        /// <summary>Sends OnApplicationPause, as the player does when the app goes to the background and back.</summary>
+        public static void Pause(bool paused)
+        {
+            Engine.SendToAll("OnApplicationPause", paused);
         }
 
         public static void Quit()

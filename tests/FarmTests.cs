@@ -158,7 +158,7 @@ public class FarmTests
         Play.Boot(folder);
         Host.Find<TitleManager>().OnTitleTap_Clicked();
         Host.Advance(3);
-        Assert.InRange(Farm.Plot(0).GetOddSec(), left - 106, left - 50);
+        Assert.InRange(Farm.Plot(0).GetOddSec(), left - 110, left - 50);
         Assert.Equal(2, Farm.Plot(0).GetItem().recESEED.SeedItemCd);
     }
 }

@@ -76,10 +76,16 @@ static class Farm
         return home;
     }
 
+    /// <summary>The entries of the item list on screen (the list alternates between two sets of slots).</summary>
+    public static System.Collections.Generic.List<HomeItem> Listed()
+    {
+        HomeManager.ItemListControl list = Host.Find<HomeManager>().objItemListControls;
+        return (list.isUsing1 ? list.itemList1 : list.itemList2).Where(i => i.objParent.activeSelf && i.GetItem() != null && i.GetItem().recRITEM != null).ToList();
+    }
+
     public static HomeItem ListedItem(int itemCd)
     {
-        return Host.FindAll(typeof(HomeItem)).Cast<HomeItem>()
-            .FirstOrDefault(i => i.GetItem() != null && i.GetItem().recRITEM != null && i.GetItem().recRITEM.ItemCd == itemCd);
+        return Listed().FirstOrDefault(i => i.GetItem().recRITEM.ItemCd == itemCd);
     }
 
     public static SeedItem Plot(int index)
