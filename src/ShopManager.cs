@@ -2229,8 +2229,9 @@ public class ShopManager : ManagerBase
         int holdCnt = 0;
         // The held amount is read back from the label, with separators and unit suffixes removed.
         // Changing the label format in ShowDetailWindow changes this number. The red color tag
-        // added for sold-out items is not removed, but the buttons are locked in that case.
-        if (txtBuyWindow_HoldNum.gameObject.activeSelf)
+        // added for sold-out items is not removed, but the buttons are locked in that case. For a
+        // seed pack and 30000 the label shows a balance, not a count, so nothing is held back.
+        if (txtBuyWindow_HoldNum.gameObject.activeSelf && tmpCls.recRITEM.ItemKbn != 10 && tmpCls.recRITEM.ItemCd != 30000)
         {
             holdCnt = CommonFunction.ToInt(txtBuyWindow_HoldNum.text.Replace(",", string.Empty).Replace(" ", string.Empty).Replace("オル", string.Empty).Replace("個", string.Empty));
         }
@@ -2254,8 +2255,7 @@ public class ShopManager : ManagerBase
 
         // Upper limit
         txtBuyWindow_Cnt.color = Color.white;
-        // The count is clamped to buyableNum and turns red at the limit. If buyableNum is
-        // negative, this clamp runs after the lower one and the count goes below 0.
+        // The count is clamped to buyableNum and turns red at the limit.
         if (updCnt >= buyableNum)
         {
             updCnt = buyableNum;

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        /// <summary>Starts a fresh run on the data folder and builds the first scene.</summary>
+        /// <summary>Starts a fresh run on the data folder, builds the first scene and runs its first frame.</summary>
         public static void Boot(string dataFolder, string firstScene = "scnCommon")
         {
             Engine.Reset();
@@ -19,6 +19,7 @@ namespace UnityEngine
             Application.openedUrls.Clear();
             PlayerPrefs.Reset();
             SceneLoader.LoadScene(firstScene);
+            Engine.Frame(Engine.FrameTime);
         }
 
         /// <summary>A new start is a new process for the game: its static fields begin again from their initial values.</summary>

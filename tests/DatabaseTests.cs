@@ -61,7 +61,7 @@ public class DatabaseTests
         Play.Boot();
         var db = Play.Db;
 
-        Assert.Equal(new[] { 2, 1 }, db.SelectRItemList(" where ItemKbn = 1 ", "ItemCd desc").Select(i => i.ItemCd));
+        Assert.Equal(new[] { 3, 2, 1 }, db.SelectRItemList(" where ItemKbn = 1 ", "ItemCd desc").Select(i => i.ItemCd));
         Assert.Equal(1001, db.SelectRItem(1).NextItemCd);
         Assert.StartsWith("https://example.com/", db.SelectRSetting().AppListUrl_Android);
         Assert.Equal(new long[] { 1, 2 }, db.SelectRQuestionList().Select(q => q.QuestionNo));

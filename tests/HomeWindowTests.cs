@@ -54,7 +54,7 @@ public class HomeWindowTests
         Assert.Equal(new[] { "はじめのウィッグ", "？？？？？" }, ListedNames());
         home.OnLibrary_SeedButton_Clicked();
         Host.Advance(1);
-        Assert.Equal(new[] { "？？？？？", "？？？？？" }, ListedNames());
+        Assert.Equal(new[] { "？？？？？", "？？？？？", "？？？？？" }, ListedNames());
         foreach (System.Action kind in new System.Action[] { home.OnLibrary_EyeButton_Clicked, home.OnLibrary_WearButton_Clicked,
             home.OnLibrary_BottomsButton_Clicked, home.OnLibrary_ShoesButton_Clicked, home.OnLibrary_YasaiButton_Clicked,
             home.OnLibrary_OtherButton_Clicked, home.OnLibrary_WigButton_Clicked })

@@ -272,9 +272,10 @@ namespace UnityEngine
                     return Convert(v.GetDouble(), type);
                 case JsonValueKind.String:
                     string s = v.GetString();
-                    if (s.StartsWith("/") && typeof(Object).IsAssignableFrom(type))
+                    if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
                     {
-                        GameObject target = FindPath(s, ctx);
+                        // "/a/b" is an object of the same file; any other path is a prefab in Resources/.
+                        GameObject target = s.StartsWith("/") ? FindPath(s, ctx) : LoadTemplate(s);
                         return type == typeof(GameObject) ? target : (object)target.components.FirstOrDefault(c => type.IsInstanceOfType(c));
                     }
                     return Convert(s, type);
