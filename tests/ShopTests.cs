@@ -191,7 +191,13 @@ public class ShopTests
         Host.Advance(1);
         SetSeeds(5);
 
-        Buy(shop, 20000, 1);
+        Tile(20000).OnShopItem_Clicked();
+        Host.Advance(0.5f);
+        Assert.Equal("5 個", shop.txtBuyWindow_HoldNum.text);
+        shop.OnDetailWindow_P1Button_Clicked();
+        Assert.Equal("1", shop.txtBuyWindow_Cnt.text);
+        shop.OnDetailWindow_DecideButton_Clicked();
+        Host.Advance(1);
         Assert.StartsWith("アイテムは購入されませんでした。", home.objConfirmControls.txtMessage.text);
         Assert.Equal(5, Play.Db.SelectEStatus().Seed);
         home.OnConfirm_OkButton_Clicked();
