@@ -692,6 +692,11 @@ public class LiveManager : ManagerBase
     /// <returns></returns>
     private IEnumerator TimerRoutine()
     {
+        // A cancelled live stops its timer, so it never reaches the result.
+        if (isLiving == false)
+        {
+            yield break;
+        }
         SetTime();
 
         // The timer shown first is the value before it is decremented, so the display goes 60 down
@@ -1400,9 +1405,8 @@ public class LiveManager : ManagerBase
             result = result + 0.3125f;
         }
 
-        // A result below 0 matches no branch and drops to the final else, returning SSS rather
-        // than none.
-        if (result >= 0 && result < 0.0625f)
+        // A result below 0 also counts as none.
+        if (result < 0.0625f)
         {
             return RankEnum.none;
         }
@@ -2175,8 +2179,7 @@ public class LiveManager : ManagerBase
         myBgmManager.Stop();
         PlaySE(CommonFunction.EffectNo.failed, 1);
         Time.timeScale = 1;
-        // Stopping isLiving ends the throw and voltage chains. The timer keeps running, so the
-        // end-of-live flow may still start behind the dialog until OK changes the scene.
+        // Stopping isLiving ends the throw, voltage and timer chains.
         isLiving = false;
         btnYes.gameObject.SetActive(false);
         btnNo.gameObject.SetActive(false);
