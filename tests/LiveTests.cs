@@ -28,6 +28,31 @@ public class LiveTests
         Host.Advance(0.1f);
     }
 
+    /// <summary>Catches every item but the voltage-down ones until the show ends and the result is out.</summary>
+    static void CatchEverything(LiveManager live)
+    {
+        for (int second = 0; second < 62; second++)
+        {
+            foreach (LiveThrowitem item in Thrown().Where(t => t.ItemKbn != CommonFunction.ThrowItemKbn.VoltageDown))
+            {
+                Catch(live, item);
+            }
+            Host.Advance(1);
+        }
+        Host.Advance(8);
+    }
+
+    /// <summary>Taps through the girl's talk until the scene changes.</summary>
+    static void TalkThrough(LiveManager live)
+    {
+        Host.Advance(2);
+        for (int tap = 0; tap < 400 && Host.Find<LiveManager>() != null; tap++)
+        {
+            Play.Tap(live.OnTalking_Clicked);
+        }
+        Host.Advance(2);
+    }
+
     static LiveThrowitem[] Thrown()
     {
         return Host.FindAll(typeof(LiveThrowitem)).Cast<LiveThrowitem>().ToArray();
@@ -124,15 +149,7 @@ public class LiveTests
         Farm.SetStatus(s => { s.Money = 5000; s.VoiceAbility = 500; s.VisualAbility = 500; s.DanceAbility = 500; });
         LiveManager live = GoOnStage(home, false);
         ToShow(live);
-        for (int second = 0; second < 62; second++)
-        {
-            foreach (LiveThrowitem item in Thrown().Where(t => t.ItemKbn != CommonFunction.ThrowItemKbn.VoltageDown))
-            {
-                Catch(live, item);
-            }
-            Host.Advance(1);
-        }
-        Host.Advance(8);
+        CatchEverything(live);
 
         Assert.Equal("SSS", live.txtResult_StatusRank.text);
         Assert.Equal("SSS", live.txtResult_TechnicRank.text);
@@ -156,6 +173,10 @@ public class LiveTests
 
         Assert.Equal("圏外", live.txtResult_TechnicRank.text);
         Assert.Equal(1, Play.Db.SelectEStatus().StoryNo);
+
+        live.OnLiveResult_ExitButton_Clicked();
+        Host.Advance(2);
+        Assert.NotNull(Host.Find<HomeManager>());
     }
 
     [Fact]
@@ -194,5 +215,53 @@ public class LiveTests
         live.OnOptionCloseButton_Clicked();
         Assert.Equal(1, Time.timeScale);
         Assert.Equal((2, 1, 2), (PlayerPrefs.GetInt("MayQueenGirl1_option_stagelight"), PlayerPrefs.GetInt("MayQueenGirl1_option_penlight"), PlayerPrefs.GetInt("MayQueenGirl1_option_catcher")));
+    }
+
+    [Fact]
+    public void ARankUpIsFollowedByTheStoryTalkAndTheFarm()
+    {
+        HomeManager home = Farm.Arrive();
+        Farm.SetStatus(s => { s.Money = 5000; s.VoiceAbility = 500; s.VisualAbility = 500; s.DanceAbility = 500; });
+        LiveManager live = GoOnStage(home, false);
+        ToShow(live);
+        CatchEverything(live);
+
+        live.OnLiveResult_ExitButton_Clicked();
+        Host.Advance(2);
+        Assert.True(live.objSerif.activeSelf);
+        TalkThrough(live);
+        Assert.NotNull(Host.Find<HomeManager>());
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void TheLastStageLeadsToTheEndingWhoseRollEndsInAConfirmThatQuits()
+    {
+        string folder = Play.NewFolder();
+        HomeManager home = Farm.Arrive(folder);
+        Farm.SetStatus(s => { s.StoryNo = 10; s.Money = 50000; s.VoiceAbility = 9000; s.VisualAbility = 9000; s.DanceAbility = 9000; });
+        LiveManager live = GoOnStage(home, false);
+        Assert.Equal(10, CommonManager.LiveStageNo);
+        ToShow(live);
+        CatchEverything(live);
+        live.OnLiveResult_ExitButton_Clicked();
+        TalkThrough(live);
+
+        EndingManager ending = Host.Find<EndingManager>();
+        Assert.NotNull(ending);
+        for (int second = 0; second < 900 && !ending.objFinal.activeSelf; second += 10)
+        {
+            Host.Advance(10);
+        }
+        Assert.True(ending.objFinal.activeSelf);
+        Assert.False(string.IsNullOrEmpty(ending.txtRoll1.text));
+
+        ending.ShowConfirmWindow();
+        ending.OnConfirm_OkButton_Clicked();
+        Host.Advance(1);
+        Assert.True(Host.HasQuit);
+        ESTATUS status = Play.Db.SelectEStatus();
+        Assert.Equal((11, 1), (status.StoryNo, status.IsCleared));
+        Play.NoErrors();
     }
 }
