@@ -66,7 +66,6 @@ namespace UnityEngine.Purchasing
     public enum PurchaseProcessingResult
     {
         Complete = 0,
-        Pending = 1,
     }
 
     public enum PurchaseFailureReason

@@ -189,7 +189,7 @@ public class iTween
 
     static Vector3 Lerp(Vector3 a, Vector3 b, float t)
     {
-        return a + (b - a) * t;
+        return a + Vector3.Difference(b, a) * t;
     }
 
     void Advance(float dt)

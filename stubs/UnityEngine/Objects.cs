@@ -200,7 +200,7 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return parentTr == null ? localPosition : parentTr.position + localPosition; }
-            set { localPosition = parentTr == null ? value : value - parentTr.position; }
+            set { localPosition = parentTr == null ? value : Vector3.Difference(value, parentTr.position); }
         }
 
         public Vector3 eulerAngles { get { return rotation.euler; } }

@@ -23,10 +23,6 @@ namespace UnityEngine
             return new Vector2(v.x, v.y);
         }
 
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ")";
-        }
     }
 
     public struct Vector3
@@ -55,22 +51,18 @@ namespace UnityEngine
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         }
 
-        public static Vector3 operator -(Vector3 a, Vector3 b)
+        internal static Vector3 Difference(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ", " + z + ")";
-        }
     }
 
     public struct Vector4
     {
         public float x, y, z, w;
 
-        public Vector4(float x, float y, float z, float w)
+        internal Vector4(float x, float y, float z, float w)
         {
             this.x = x;
             this.y = y;
@@ -123,17 +115,13 @@ namespace UnityEngine
             return new Color32((byte)Math.Round(c.r * 255), (byte)Math.Round(c.g * 255), (byte)Math.Round(c.b * 255), (byte)Math.Round(c.a * 255));
         }
 
-        public override string ToString()
-        {
-            return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")";
-        }
     }
 
     public struct Color32
     {
         public byte r, g, b, a;
 
-        public Color32(byte r, byte g, byte b, byte a)
+        internal Color32(byte r, byte g, byte b, byte a)
         {
             this.r = r;
             this.g = g;
