@@ -86,11 +86,14 @@ public class ShopTests
         HomeManager home = Farm.Arrive();
         ShopManager shop = Enter(home);
 
+        int[] lineup = Lineup();
         shop.OnShop_ChangeButton_Clicked();
         Host.Advance(0.5f);
+        Assert.EndsWith("<color=red>不思議なタネが足りません。</color>", shop.txtConfirm.text);
         shop.OnConfirm_YesButton_Clicked();
         Host.Advance(1);
         Assert.Equal(0, Play.Db.SelectEStatus().Seed);
+        Assert.Equal(lineup, Lineup());
 
         SetSeeds(2);
         shop.OnShop_ChangeButton_Clicked();
