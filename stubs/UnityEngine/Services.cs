@@ -65,21 +65,15 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>The game's debug log is not shown; errors the stand-in catches go to standard error.</summary>
     public static class Debug
     {
-        internal static bool quiet = true;
-
         public static void Log(object message)
         {
-            if (!quiet)
-            {
-                Console.Error.WriteLine(message);
-            }
         }
 
         public static void LogWarning(object message)
         {
-            Log(message);
         }
 
         internal static void LogError(object message)
