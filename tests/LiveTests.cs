@@ -143,7 +143,7 @@ public class LiveTests
     }
 
     [Fact]
-    public void TheResultShowsTheRanksAndSavesTheRewardsAndARankUp()
+    public void TheResultShowsTheRanksSavesTheRewardsAndARankUpLeadsThroughTheStoryTalkToTheFarm()
     {
         HomeManager home = Farm.Arrive();
         Farm.SetStatus(s => { s.Money = 5000; s.VoiceAbility = 500; s.VisualAbility = 500; s.DanceAbility = 500; });
@@ -160,6 +160,12 @@ public class LiveTests
         Assert.True(status.Money > 1000);
         Assert.Contains("入手しました", live.txtResult_Other.text);
         Assert.True(Play.Db.SelectInt("select count(*) from EITEM where ItemCd not in (2000, 3000, 4000, 5000, 6000)") > 0);
+
+        live.OnLiveResult_ExitButton_Clicked();
+        Host.Advance(2);
+        Assert.True(live.objSerif.activeSelf);
+        TalkThrough(live);
+        Assert.NotNull(Host.Find<HomeManager>());
         Play.NoErrors();
     }
 
@@ -215,23 +221,6 @@ public class LiveTests
         live.OnOptionCloseButton_Clicked();
         Assert.Equal(1, Time.timeScale);
         Assert.Equal((2, 1, 2), (PlayerPrefs.GetInt("MayQueenGirl1_option_stagelight"), PlayerPrefs.GetInt("MayQueenGirl1_option_penlight"), PlayerPrefs.GetInt("MayQueenGirl1_option_catcher")));
-    }
-
-    [Fact]
-    public void ARankUpIsFollowedByTheStoryTalkAndTheFarm()
-    {
-        HomeManager home = Farm.Arrive();
-        Farm.SetStatus(s => { s.Money = 5000; s.VoiceAbility = 500; s.VisualAbility = 500; s.DanceAbility = 500; });
-        LiveManager live = GoOnStage(home, false);
-        ToShow(live);
-        CatchEverything(live);
-
-        live.OnLiveResult_ExitButton_Clicked();
-        Host.Advance(2);
-        Assert.True(live.objSerif.activeSelf);
-        TalkThrough(live);
-        Assert.NotNull(Host.Find<HomeManager>());
-        Play.NoErrors();
     }
 
     [Fact]

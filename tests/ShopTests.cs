@@ -216,8 +216,6 @@ public class ShopTests
     {
         HomeManager home = Farm.Arrive();
         ShopManager shop = Enter(home);
-        TSTATUS t = CommonManager.GetInstance().myTStatus;
-
         Tile(2001).OnShopItem_Clicked();
         Host.Advance(0.5f);
         shop.OnDetailWindow_SichakuButton_Clicked();
