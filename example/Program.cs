@@ -1,6 +1,7 @@
 // The host program (the Unity player's part): boots scnCommon on the data folder given and reads one
 // command a line: `wait S`, `tap Type.Method args…` (Type[i] for the i-th live one), `press X Y` or
-// `press KEY`, `show`. At the end of input it quits.
+// `press KEY`, `show`, `drag A B`, `collide A B` (A and B are Type[i] or a live object's name), `pause S`.
+// At the end of input it quits.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +31,7 @@ static class Program
             {
                 Run(words);
             }
-            catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is InvalidOperationException || ex is TargetInvocationException)
+            catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is InvalidOperationException || ex is InvalidCastException || ex is TargetInvocationException)
             {
                 Console.WriteLine("error: " + (ex.InnerException ?? ex).Message);
             }
@@ -69,6 +70,24 @@ static class Program
             case "tap":
                 Tap(words[1], words.Skip(2).ToArray());
                 break;
+            case "drag":
+                // One drag and drop as the event system delivers it.
+                GameObject dragged = Live(words[1]), dropTarget = Live(words[2]);
+                var drag = new UnityEngine.EventSystems.PointerEventData { pointerDrag = dragged };
+                dragged.SendMessage("OnBeginDrag", drag);
+                dragged.SendMessage("OnDrag", drag);
+                dropTarget.SendMessage("OnDrop", drag);
+                dragged.SendMessage("OnEndDrag", drag);
+                break;
+            case "collide":
+                // A collision as the physics engine reports it, to each of the two objects.
+                GameObject first = Live(words[1]), second = Live(words[2]);
+                first.SendMessage("OnCollisionEnter2D", new Collision2D(second));
+                second.SendMessage("OnCollisionEnter2D", new Collision2D(first));
+                break;
+            case "pause":
+                Host.Pause(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                break;
             default:
                 throw new ArgumentException("unknown command " + words[0]);
         }
@@ -78,7 +97,23 @@ static class Program
     static void Tap(string target, string[] args)
     {
         int dot = target.LastIndexOf('.');
-        string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        string methodName = target.Substring(dot + 1);
+        Component component = Component(target.Substring(0, dot));
+        Type type = component.GetType();
+        MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length)
+            ?? throw new ArgumentException("no method " + methodName + " with " + args.Length + " arguments");
+        object[] values = method.GetParameters()
+            .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
+                : Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture))
+            .ToArray();
+        method.Invoke(component, values);
+    }
+
+    /// <summary>The i-th live component of the type named `Type[i]` (or `Type` for the first).</summary>
+    static Component Component(string name)
+    {
+        string typeName = name;
         int index = 0;
         int bracket = typeName.IndexOf('[');
         if (bracket >= 0)
@@ -91,15 +126,15 @@ static class Program
         List<Component> live = Host.FindAll(type);
         if (index >= live.Count)
         {
-            throw new InvalidOperationException("no live " + target.Substring(0, dot));
+            throw new InvalidOperationException("no live " + name);
         }
-        MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-            .FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length)
-            ?? throw new ArgumentException("no method " + methodName + " with " + args.Length + " arguments");
-        object[] values = method.GetParameters()
-            .Select((p, i) => p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i], true)
-                : Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture))
-            .ToArray();
-        method.Invoke(live[index], values);
+        return live[index];
+    }
+
+    /// <summary>The object of `Type[i]`, or else the live object of that name.</summary>
+    static GameObject Live(string name)
+    {
+        Component named = Host.FindAll(typeof(Transform)).FirstOrDefault(t => t.gameObject.ToString() == name);
+        return named != null ? named.gameObject : Component(name).gameObject;
     }
 }

@@ -465,9 +465,11 @@ public partial class HomeManager : ManagerBase
         {
             return;
         }
-        // The options are saved before quitting, so the slider and toggle values are kept even
-        // though no other save path appears here.
+        // The options are saved before quitting, so the slider and toggle values are kept. The
+        // status is also written at once: the quit dialog holds IsUpdatingData until the quit, so
+        // SaveOption's own update would never run.
         SaveOption();
+        myDBManager.UpdateRecord(myCommonManager.myStatus);
         PlaySE(CommonFunction.EffectNo.button);
         ShowConfirmWindow(CommonFunction.ConfirmMode.AppilicationQuit);
     }

@@ -617,6 +617,10 @@ public partial class HomeManager : ManagerBase
     /// <returns></returns>
     private IEnumerator OnApplicationBegin()
     {
+        // The caller stores the returned coroutine in crtnAutoSum; yielding once first means the
+        // crtnAutoSum = null at the end is never overwritten by a routine that already finished.
+        yield return null;
+
         //gameobject有効化待ち
         while (!CommonManager.IsReadyPlay)
         {

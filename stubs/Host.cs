@@ -70,10 +70,13 @@ namespace UnityEngine
             return index < all.Count ? (T)all[index] : null;
         }
 
-        /// <summary>Sends OnApplicationPause, as the player does when the app goes to the background and back.</summary>
-        public static void Pause(bool paused)
+        /// <summary>The app goes to the background for that many seconds and comes back: OnApplicationPause(true), the
+        /// real-time clock moves on with no frame run, then OnApplicationPause(false).</summary>
+        public static void Pause(float seconds)
         {
-            Engine.SendToAll("OnApplicationPause", paused);
+            Engine.SendToAll("OnApplicationPause", true);
+            Engine.realTime += seconds;
+            Engine.SendToAll("OnApplicationPause", false);
         }
 
         public static void Quit()

@@ -117,15 +117,18 @@ public class HomeWindowTests
     }
 
     [Fact]
-    public void QuitFromTheOptionsOrTheBackKeySavesAndQuits()
+    public void QuitFromTheOptionsKeepsThemOrTheBackKeySavesAndQuits()
     {
         string folder = Play.NewFolder();
         HomeManager home = Farm.Arrive(folder);
         home.OnButtonBar_Clicked((int)CommonFunction.ButtnoKbn.Option);
         Host.Advance(1);
+        home.objOptionControls.slBgm.value = 0.2f;
+        home.OnOptionSlider_BgmVolumeChanged();
         home.OnOption_QuitButtonClicked();
         Farm.Yes(home);
         Assert.True(Host.HasQuit);
+        Assert.Equal(0.2f, Play.Db.SelectEStatus().BgmVolume);
 
         Play.Boot(folder);
         Host.Find<TitleManager>().OnTitleTap_Clicked();
@@ -186,16 +189,27 @@ public class HomeWindowTests
         HomeManager home = Farm.Arrive(null, 2);
         SeedItem plot = Farm.Plant(home, 2, 0);
         Host.Advance(5);
-
-        Host.Pause(true);
-        Host.Advance(0.5f);
         double left = plot.GetOddSec();
-        Assert.InRange(Play.Db.SelectESeedList().Single().OddSec, left - 1, left + 1);
 
-        PlayerPrefs.SetString("MayQueenGirl1_date", CommonFunction.GetNowDate().AddSeconds(-100).ToString("yyyy-MM-dd-HH-mm-ss"));
-        Host.Pause(false);
+        Host.Pause(100);
+        Assert.InRange(Play.Db.SelectESeedList().Single().OddSec, left - 1, left + 1);
         Host.Advance(3);
-        Assert.InRange(plot.GetOddSec(), left - 110, left - 50);
+        Assert.InRange(plot.GetOddSec(), left - 110, left - 90);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void AwayAndBackOnALaterVisitCatchesUp()
+    {
+        string folder = Play.NewFolder();
+        Farm.Plant(Farm.Arrive(folder, 2), 2, 0);
+        Host.Quit();
+
+        Farm.Arrive(folder);
+        double left = Farm.Plot(0).GetOddSec();
+        Host.Pause(100);
+        Host.Advance(3);
+        Assert.InRange(Farm.Plot(0).GetOddSec(), left - 110, left - 90);
         Play.NoErrors();
     }
 }
