@@ -172,6 +172,7 @@ public class ShopTests
         shop.OnConfirm_OkButton_Clicked();
         Assert.Equal(1, Play.Db.SelectEStatus().IsSkipAd);
         Assert.True(common.objBanner == null);
+        Assert.Null(Host.Find<NendUnityPlugin.AD.NendAdBanner>());
 
         Assert.False(shop.objTana4.activeSelf);
         Buy(shop, 30004, 1);
