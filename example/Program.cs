@@ -71,19 +71,10 @@ static class Program
                 Tap(words[1], words.Skip(2).ToArray());
                 break;
             case "drag":
-                // One drag and drop as the event system delivers it.
-                GameObject dragged = Live(words[1]), dropTarget = Live(words[2]);
-                var drag = new UnityEngine.EventSystems.PointerEventData { pointerDrag = dragged };
-                dragged.SendMessage("OnBeginDrag", drag);
-                dragged.SendMessage("OnDrag", drag);
-                dropTarget.SendMessage("OnDrop", drag);
-                dragged.SendMessage("OnEndDrag", drag);
+                Host.Drag(Live(words[1]), Live(words[2]));
                 break;
             case "collide":
-                // A collision as the physics engine reports it, to each of the two objects.
-                GameObject first = Live(words[1]), second = Live(words[2]);
-                first.SendMessage("OnCollisionEnter2D", new Collision2D(second));
-                second.SendMessage("OnCollisionEnter2D", new Collision2D(first));
+                Host.Collide(Live(words[1]), Live(words[2]));
                 break;
             case "pause":
                 Host.Pause(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));

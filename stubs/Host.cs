@@ -79,6 +79,24 @@ namespace UnityEngine
             Engine.SendToAll("OnApplicationPause", false);
         }
 
+        /// <summary>A drag and drop as the event system delivers it: OnBeginDrag and OnDrag on the dragged object, OnDrop
+        /// on the target, OnEndDrag on the dragged object.</summary>
+        public static void Drag(GameObject dragged, GameObject target)
+        {
+            var drag = new EventSystems.PointerEventData { pointerDrag = dragged };
+            dragged.SendMessage("OnBeginDrag", drag);
+            dragged.SendMessage("OnDrag", drag);
+            target.SendMessage("OnDrop", drag);
+            dragged.SendMessage("OnEndDrag", drag);
+        }
+
+        /// <summary>A collision as the physics engine reports it: OnCollisionEnter2D to each of the two objects.</summary>
+        public static void Collide(GameObject first, GameObject second)
+        {
+            first.SendMessage("OnCollisionEnter2D", new Collision2D(second));
+            second.SendMessage("OnCollisionEnter2D", new Collision2D(first));
+        }
+
         public static void Quit()
         {
             Application.Quit();

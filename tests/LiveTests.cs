@@ -61,7 +61,7 @@ public class LiveTests
     /// <summary>The catch as physics would deliver it: the item touches the catcher.</summary>
     static void Catch(LiveManager live, LiveThrowitem item)
     {
-        item.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(live.objCatcherBody));
+        Host.Collide(item.gameObject, live.objCatcherBody);
     }
 
     /// <summary>The story tutorials before the first live, as a player who has followed the girl's lines.</summary>

@@ -96,12 +96,7 @@ static class Farm
     /// <summary>Drags the listed item onto the plot, as the event system delivers it.</summary>
     public static void DragOnto(HomeItem item, SeedItem plot)
     {
-        HomeItemTapPanel panel = item.objTapPanel.GetComponent<HomeItemTapPanel>();
-        var drag = new UnityEngine.EventSystems.PointerEventData { pointerDrag = panel.gameObject, position = new Vector2(10, 10) };
-        panel.OnBeginDrag(drag);
-        panel.OnDrag(drag);
-        plot.OnDrop(drag);
-        panel.OnEndDrag(drag);
+        Host.Drag(item.objTapPanel, plot.gameObject);
         Host.Advance(1);
     }
 
