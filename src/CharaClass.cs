@@ -281,7 +281,7 @@ public class CharaClass : MonoBehaviour
     {
         gameObject.SetActive(false);
 
-        isReadyToAnimation = false;
+        StopAnimation();
 
         LoadSprites();
 
@@ -358,6 +358,8 @@ public class CharaClass : MonoBehaviour
     {
         if (rec == null || rec.ItemCd == 0)
         {
+            SetCostumeClass(clsWigFront, null, null, null);
+            SetCostumeClass(clsWigBack, null, null, null);
             return;
         }
 
@@ -406,6 +408,7 @@ public class CharaClass : MonoBehaviour
     {
         if (rec == null || rec.ItemCd == 0)
         {
+            SetCostumeClass(clsEye, null, null, null);
             return;
         }
 
@@ -434,6 +437,7 @@ public class CharaClass : MonoBehaviour
     {
         if (rec == null || rec.ItemCd == 0)
         {
+            SetCostumeClass(clsBottoms, null, null, null);
             return;
         }
 
@@ -449,6 +453,7 @@ public class CharaClass : MonoBehaviour
     {
         if (rec == null || rec.ItemCd == 0)
         {
+            SetCostumeClass(clsShoes, null, null, null);
             return;
         }
 
@@ -462,12 +467,13 @@ public class CharaClass : MonoBehaviour
 
     public void LoadSpriteMesh(RITEM rec)
     {
-        // Only the reference is dropped here; the asset itself is unloaded below through the mesh
-        // instances that hold it.
+        // Only the references are dropped here; the asset itself is unloaded below through the mesh
+        // instances that hold it. The record goes too, so the next FixCostume reloads the item.
         if (clsWear.sprMesh != null)
         {
             clsWear.sprMesh = null;
         }
+        clsWear.rec = null;
 
         // Both wear meshes are cleared and hidden before loading, so an empty or missing item
         // leaves the figure with no clothes layer rather than the previous one.
@@ -505,7 +511,7 @@ public class CharaClass : MonoBehaviour
         }
 
         // BoneType 1 binds the whole-body rig, 2 the arm rig; any other value leaves both hidden
-        // and keeps insMesh from the previous item.
+        // and keeps insMesh from the previous item, or none.
         clsWear.rec = rec;
         if (rec.BoneType == 1)
         {
@@ -520,9 +526,7 @@ public class CharaClass : MonoBehaviour
             objWearMesh_Arm.SetActive(true);
         }
 
-        // Always true at this point; if BoneType matched neither rig and no earlier item set
-        // insMesh, this throws.
-        if (clsWear.sprMesh != null)
+        if (clsWear.insMesh != null)
         {
             clsWear.insMesh.sortingOrder = myLayer + 8;
         }
@@ -540,6 +544,12 @@ public class CharaClass : MonoBehaviour
         cls.rec = null;
         cls.sprRenderer = null;
         cls.sprMesh = null;
+
+        // An empty item only clears the slot.
+        if (rec == null)
+        {
+            return;
+        }
 
         // A missing prefab leaves the slot cleared with rec null, so the next FixCostume sees it
         // as different and retries.
@@ -578,7 +588,7 @@ public class CharaClass : MonoBehaviour
             clsEye.sprRenderer.sortingOrder = myLayer + 9;
         }
 
-        if (clsWear.sprMesh != null)
+        if (clsWear.insMesh != null)
         {
             clsWear.insMesh.sortingOrder = myLayer + 8;
         }

@@ -348,13 +348,13 @@ public partial class HomeManager : ManagerBase
 
 				switch (recRITEM.ItemCd) {
 				case 10000:
-					nagareRate += 0.05f;
+					nagareRate += 0.05f * SelNum;
 					break;
 				case 10001:
-					nagareRate += 0.10f;
+					nagareRate += 0.10f * SelNum;
 					break;
 				case 10002:
-					nagareRate += 0.15f;
+					nagareRate += 0.15f * SelNum;
 					break;
 				default:
 					// The per-unit price is scaled by PriceRate before being multiplied by the

@@ -18,6 +18,17 @@ public class HomeTests
         Assert.Equal(2001, Play.Db.SelectEStatus().ItemCd1);
         Assert.Equal("リボンのウィッグ", home.objHomeControls.txtWig.text);
         Assert.Equal(2001, CommonManager.GetInstance().myTStatus.recEquipR1.ItemCd);
+
+        foreach (int equipped in new[] { 2001, 5000 })
+        {
+            Farm.Choose(equipped);
+            home.OnEquipConfirm_EquipButton_Clicked();
+            Host.Advance(1);
+        }
+        home.OnSubWindow_CloseButton_Clicked();
+        Host.Advance(1);
+        Assert.Equal((0, 0), (Play.Db.SelectEStatus().ItemCd1, Play.Db.SelectEStatus().ItemCd4));
+        Assert.DoesNotContain(Host.FindAll(typeof(SpriteRenderer)), r => r.gameObject.ToString() is "img_wig0_x16" or "img_item5000_x16");
         Play.NoErrors();
     }
 
@@ -89,19 +100,21 @@ public class HomeTests
     [Fact]
     public void SellingChosenVegetablesAddsTheirPrice()
     {
-        HomeManager home = Farm.Arrive(null, 1001, 1001, 1002);
+        HomeManager home = Farm.Arrive(null, 1001, 1001, 1002, 10001, 10001);
         home.OnButtonBar_Clicked((int)CommonFunction.ButtnoKbn.Sale);
         Host.Advance(1);
 
         home.OnSale_SelAllButton_Clicked();
         home.OnSale_ReleaseAllButton_Clicked();
-        Farm.ListedItem(1001).OnItem_ChangeNumButton_Clicked(1);
-        Farm.ListedItem(1001).OnItem_ChangeNumButton_Clicked(1);
+        foreach (int itemCd in new[] { 1001, 1001, 10001, 10001 })
+        {
+            Farm.ListedItem(itemCd).OnItem_ChangeNumButton_Clicked(1);
+        }
         home.OnSale_DecideButton_Clicked();
         Farm.Yes(home);
 
-        Assert.Equal(1100, Play.Db.SelectEStatus().Money);
-        Assert.Equal("1,100", home.objCommonControls.txtCoin.text);
+        Assert.Equal(1120, Play.Db.SelectEStatus().Money);
+        Assert.Equal("1,120", home.objCommonControls.txtCoin.text);
         Assert.Empty(Play.Db.SelectEItemList(" where ItemCd = 1001 ", "SeqNo"));
         Assert.Single(Play.Db.SelectEItemList(" where ItemCd = 1002 ", "SeqNo"));
         Play.NoErrors();
