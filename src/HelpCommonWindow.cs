@@ -165,7 +165,10 @@ public class HelpCommonWindow : MonoBehaviour
             this.nowPage = 1;
         }
 
-        this.myEffectManager.Play(CommonFunction.EffectNo.button, -1);
+        if (this.myEffectManager != null)
+        {
+            this.myEffectManager.Play(CommonFunction.EffectNo.button, -1);
+        }
         this.ShowPage();
     }
 
@@ -182,7 +185,10 @@ public class HelpCommonWindow : MonoBehaviour
             this.nowPage = this.objList.Count;
         }
 
-        this.myEffectManager.Play(CommonFunction.EffectNo.button, -1);
+        if (this.myEffectManager != null)
+        {
+            this.myEffectManager.Play(CommonFunction.EffectNo.button, -1);
+        }
         this.ShowPage();
     }
 

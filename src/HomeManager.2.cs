@@ -822,7 +822,7 @@ public partial class HomeManager : ManagerBase
             if (rec.OddSec < decNum * rate)
             {
                 rec.UseSec += rec.OddSec / rate;
-                remindDec -= rec.OddSec;
+                remindDec -= rec.OddSec / rate;
                 rec.OddSec = 0;
                 rec.UseableSec = 0;
             }

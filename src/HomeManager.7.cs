@@ -289,9 +289,8 @@ public partial class HomeManager : ManagerBase
 		this.ShowItemListData_OnePage();
 
 		// The index was taken before the list was redrawn, so the control at that position now
-		// shows the item that moved into the removed slot. A selectNo of 0 is excluded, so nothing
-		// is reselected when the first slot was used.
-		if (selectNo > 0 && selectNo < nowUsingList.Count) {
+		// shows the item that moved into the removed slot.
+		if (selectNo >= 0 && selectNo < nowUsingList.Count) {
 			if (nowUsingList[selectNo].GetItem() != null && nowUsingList[selectNo].GetItem().recRITEM != null) {
 				nowUsingList[selectNo].Select();
 			}
@@ -619,6 +618,10 @@ public partial class HomeManager : ManagerBase
 		this.PlaySE(CommonFunction.EffectNo.shop);
 		this.ShowConfirmWindow("不思議なタネを1個、入手しました。");
 		this.SetInformationState(Information_Bonus, false);
+		// The no-video paths have no ad result to restart the 60-second check, so it starts here.
+		if (isSpecialMode) {
+			this.crtnAds = this.StartCoroutine(this.SetAdsStatusRoutine());
+		}
 	}
 
 	/// <summary>

@@ -159,11 +159,16 @@ public class HomeWindowTests
 
         Host.Find<HelpMenuWindow>().OnMenuButton_Clicked(8);
         Assert.Equal(("設定", "1/1"), (pages.txtTitle.text, pages.txtPage.text));
+
+        Host.Find<HelpMenuWindow>().myEffectManager = null;
+        Host.Find<HelpMenuWindow>().OnMenuButton_Clicked(3);
+        pages.OnNextButon_Clicked();
+        Assert.Equal("2/4", pages.txtPage.text);
         Play.NoErrors();
     }
 
     [Fact]
-    public void TheBonusShowsAnAdGivesASeedAndComesBackTwentyMinutesLater()
+    public void TheBonusShowsAnAdOrNoneWhenAdsAreSkippedGivesASeedAndComesBackTwentyMinutesLater()
     {
         HomeManager home = Farm.Arrive();
         Assert.True(home.objCommonControls.enableInfo_Bonus);
@@ -180,6 +185,34 @@ public class HomeWindowTests
         PlayerPrefs.SetString("MayQueenGirl1_date_ads", System.DateTime.Now.AddMinutes(-21).ToString("yyyy-MM-dd-HH-mm-ss"));
         Host.Advance(61);
         Assert.True(home.objCommonControls.enableInfo_Bonus);
+
+        Farm.SetStatus(s => s.IsSkipAd = 1);
+        home.OnInformation_CanGetBonus_Clicked();
+        Host.Advance(1);
+        Assert.Equal(2, Play.Db.SelectEStatus().Seed);
+        home.OnConfirm_OkButton_Clicked();
+        PlayerPrefs.SetString("MayQueenGirl1_date_ads", System.DateTime.Now.AddMinutes(-21).ToString("yyyy-MM-dd-HH-mm-ss"));
+        Host.Advance(61);
+        Assert.True(home.objCommonControls.enableInfo_Bonus);
+        Play.NoErrors();
+    }
+
+    [Fact]
+    public void AwayTimeInALowerTierChargesACropFinishedInItsShareAtThatRate()
+    {
+        HomeManager home = Farm.Arrive(null, 3, 2);
+        SeedItem carrot = Farm.Plant(home, 3, 0);
+        SeedItem tomato = Farm.Plant(home, 2, 1);
+        TSTATUS t = CommonManager.GetInstance().myTStatus;
+        t.recEHIRYO.Hiryo = (float)(4 + 600 * t.HiryoValue);
+        double budget = System.Math.Floor((t.recEHIRYO.Hiryo - 4) / t.HiryoValue);
+        double carrotUse = carrot.GetOddSec() / 0.65, away = 440 * t.GrowRate;
+        double expected = tomato.GetOddSec() - 0.65 * (budget - carrotUse) - 0.5 * (away - (budget - carrotUse));
+
+        Host.Pause(440);
+        Host.Advance(0.5f);
+        Assert.True(carrot.CanGet);
+        Assert.InRange(tomato.GetOddSec(), expected - 3, expected + 2);
         Play.NoErrors();
     }
 
