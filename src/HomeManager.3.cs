@@ -313,11 +313,11 @@ public partial class HomeManager : ManagerBase
                 {
                     addResult = myCommonManager.myTStatus.StorageMax;
                 }
-                if (rRec.ItemCd == 10006)
+                else if (rRec.ItemCd == 10006)
                 {
                     addResult += myCommonManager.myTStatus.StorageMax * 0.1f * addNum;
                 }
-                if (rRec.ItemCd == 10007)
+                else if (rRec.ItemCd == 10007)
                 {
                     addResult += myCommonManager.myTStatus.StorageMax * 0.2f * addNum;
                 }

@@ -205,6 +205,11 @@ public class ManagerBase : MonoBehaviour
         //ロック実施
         CommonManager.IsUpdatingData = true;
 
+        if (myDBManager == null)
+        {
+            myDBManager = DBManager.GetInstance();
+        }
+
         //更新処理
         myDBManager.UpdateRecord(updData);
 
@@ -239,6 +244,11 @@ public class ManagerBase : MonoBehaviour
 
         //ロック実施
         CommonManager.IsUpdatingData = true;
+
+        if (myDBManager == null)
+        {
+            myDBManager = DBManager.GetInstance();
+        }
 
         //更新処理
         if ((updData).SeqNo <= 0)

@@ -275,10 +275,9 @@ public class SeedItem : MonoBehaviour,IDropHandler,IPointerEnterHandler,IPointer
 						// Remaining seconds are divided by the fertilizer rate and by GrowRate,
 						// e.g. 600 s at rate 0.5 and GrowRate 1 shows 00:20:00.
 						double wRoundSec = Math.Round(OddSec * (1 / rate),0) / myData.myCommonManager.myTStatus.GrowRate;
-						// TimeSpan.Hours wraps at 24, so a time of a day or more loses the whole
-						// days in this display.
+						// Whole hours are shown, so a time of a day or more keeps its days.
 						TimeSpan tts = new TimeSpan(0, 0, (int)wRoundSec);
-						txtTime.text =  tts.Hours.ToString("00")+":"+tts.Minutes.ToString("00")+":"+tts.Seconds.ToString("00") + "\r\n" + myData.recRITEM_Next.ItemNm;
+						txtTime.text =  ((int)tts.TotalHours).ToString("00")+":"+tts.Minutes.ToString("00")+":"+tts.Seconds.ToString("00") + "\r\n" + myData.recRITEM_Next.ItemNm;
 					}
 				}
             }else{

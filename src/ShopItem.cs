@@ -123,6 +123,7 @@ public class ShopItem : MonoBehaviour
 		
 
 
+		imgIcon2.gameObject.SetActive(false);
 		if(isS == true)
 		{
 			if(dat.recRITEM_Next != null)
@@ -163,9 +164,9 @@ public class ShopItem : MonoBehaviour
 
 		//種の時
 		int SeedNum = CommonFunction.GetSeedNum(myData.recRITEM.ItemCd);
+		objSeed.SetActive(SeedNum != 0);
 		if(SeedNum != 0)
 		{
-			objSeed.SetActive(true);
 			txtSeed.text = string.Format("{0}個",SeedNum);
 		}
 
