@@ -121,6 +121,20 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>After a change: Wake if the object became active in the hierarchy, Sleep if it stopped; before is its activeInHierarchy before the change.</summary>
+        internal static void ActiveChanged(GameObject go, bool before)
+        {
+            bool after = go.activeInHierarchy;
+            if (!before && after)
+            {
+                Wake(go);
+            }
+            else if (before && !after)
+            {
+                Sleep(go);
+            }
+        }
+
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             var co = new Coroutine { owner = owner };
@@ -169,11 +183,7 @@ namespace UnityEngine
                 {
                     co.resumeAt = time + w.seconds;
                 }
-                if (y is WaitForEndOfFrame && inEndOfFrame)
-                {
-                    co.readyFrame = frame + 1;
-                }
-                else if (y is WaitForEndOfFrame)
+                if (y is WaitForEndOfFrame && !inEndOfFrame)
                 {
                     co.readyFrame = frame;
                 }

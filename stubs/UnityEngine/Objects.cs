@@ -76,7 +76,7 @@ namespace UnityEngine
         internal bool isTemplate;
         internal Engine.SceneData scene;
         internal string prefabJson;
-        bool active = true;
+        internal bool active = true;
 
         public GameObject(string name) : this(name, true)
         {
@@ -124,15 +124,7 @@ namespace UnityEngine
             }
             bool before = activeInHierarchy;
             active = value;
-            bool after = activeInHierarchy;
-            if (!before && after)
-            {
-                Engine.Wake(this);
-            }
-            else if (before && !after)
-            {
-                Engine.Sleep(this);
-            }
+            Engine.ActiveChanged(this, before);
         }
 
         public T GetComponent<T>()
@@ -255,15 +247,7 @@ namespace UnityEngine
             {
                 position = world;
             }
-            bool after = gameObject.activeInHierarchy;
-            if (!before && after)
-            {
-                Engine.Wake(gameObject);
-            }
-            else if (before && !after)
-            {
-                Engine.Sleep(gameObject);
-            }
+            Engine.ActiveChanged(gameObject, before);
         }
     }
 

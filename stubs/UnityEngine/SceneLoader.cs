@@ -151,6 +151,18 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>The object's own Transform for a Transform type, else a new component attached to it.</summary>
+        static Component NewComponent(GameObject go, Type type)
+        {
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                return go.transform;
+            }
+            var c = (Component)Activator.CreateInstance(type, true);
+            go.Attach(c);
+            return c;
+        }
+
         static GameObject Build(JsonElement spec, Transform parent, Context ctx, string defaultName)
         {
             string name = spec.TryGetProperty("name", out JsonElement n) ? n.GetString() : (defaultName ?? "GameObject");
@@ -161,7 +173,7 @@ namespace UnityEngine
             }
             if (spec.TryGetProperty("active", out JsonElement active) && active.ValueKind == JsonValueKind.False)
             {
-                typeof(GameObject).GetField("active", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(go, false);
+                go.active = false;
             }
             foreach (JsonProperty p in spec.EnumerateObject())
             {
@@ -169,13 +181,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Type t = ResolveType(p.Name);
-                Component c = typeof(Transform).IsAssignableFrom(t) ? go.transform : (Component)Activator.CreateInstance(t, true);
-                if (!(c is Transform))
-                {
-                    go.Attach(c);
-                }
-                ctx.pending.Add((c, p.Value));
+                ctx.pending.Add((NewComponent(go, ResolveType(p.Name)), p.Value));
             }
             if (spec.TryGetProperty("children", out JsonElement children))
             {
@@ -304,12 +310,7 @@ namespace UnityEngine
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
-                GameObject child = NewObject(name, owner.transform, ctx);
-                Component c = typeof(Transform).IsAssignableFrom(type) ? child.transform : (Component)Activator.CreateInstance(type, true);
-                if (!(c is Transform))
-                {
-                    child.Attach(c);
-                }
+                Component c = NewComponent(NewObject(name, owner.transform, ctx), type);
                 ctx.pending.Add((c, v));
                 return c;
             }
@@ -398,8 +399,7 @@ namespace UnityEngine
             if (typeof(Component).IsAssignableFrom(type) && type.Assembly == stubs && !type.IsAbstract)
             {
                 GameObject child = NewObject(name, owner.transform, ctx);
-                var c = (Component)Activator.CreateInstance(type, true);
-                child.Attach(c);
+                Component c = NewComponent(child, type);
                 Fill(c, child, ctx, depth + 1);
                 return c;
             }
