@@ -23,17 +23,17 @@ public partial class HomeManager : ManagerBase
         CommonFunction.ActionMode toMode = CommonFunction.ActionMode.None;
         switch (btnKbn)
         {
-            case 1: toMode = CommonFunction.ActionMode.Farm; break;
-            case 7: toMode = CommonFunction.ActionMode.Seed; break;
-            case 8: toMode = CommonFunction.ActionMode.Hiryo; break;
-            case 2: toMode = CommonFunction.ActionMode.Home; break;
-            case 3: toMode = CommonFunction.ActionMode.Sale; break;
-            case 4: toMode = CommonFunction.ActionMode.Shop; break;
-            case 5: toMode = CommonFunction.ActionMode.Live; break;
-            case 9: toMode = CommonFunction.ActionMode.Library; break;
-            case 10: toMode = CommonFunction.ActionMode.Grow; break;
-            case 6: toMode = CommonFunction.ActionMode.Option; break;
-            case 11: toMode = CommonFunction.ActionMode.Help; break;
+            case (int)CommonFunction.ButtnoKbn.Farm: toMode = CommonFunction.ActionMode.Farm; break;
+            case (int)CommonFunction.ButtnoKbn.Seed: toMode = CommonFunction.ActionMode.Seed; break;
+            case (int)CommonFunction.ButtnoKbn.Hiryo: toMode = CommonFunction.ActionMode.Hiryo; break;
+            case (int)CommonFunction.ButtnoKbn.Home: toMode = CommonFunction.ActionMode.Home; break;
+            case (int)CommonFunction.ButtnoKbn.Sale: toMode = CommonFunction.ActionMode.Sale; break;
+            case (int)CommonFunction.ButtnoKbn.Shop: toMode = CommonFunction.ActionMode.Shop; break;
+            case (int)CommonFunction.ButtnoKbn.Live: toMode = CommonFunction.ActionMode.Live; break;
+            case (int)CommonFunction.ButtnoKbn.Library: toMode = CommonFunction.ActionMode.Library; break;
+            case (int)CommonFunction.ButtnoKbn.Grow: toMode = CommonFunction.ActionMode.Grow; break;
+            case (int)CommonFunction.ButtnoKbn.Option: toMode = CommonFunction.ActionMode.Option; break;
+            case (int)CommonFunction.ButtnoKbn.Help: toMode = CommonFunction.ActionMode.Help; break;
             default: 
                 CommonManager.IsBusy = false;
                 CommonManager.IsUpdatingData = false;
@@ -63,7 +63,7 @@ public partial class HomeManager : ManagerBase
 
         // Button 1 is the farm itself. There is no sub-window to open, so the field is shown again
         // and the routine is not started.
-        if (btnKbn == 1)
+        if (btnKbn == (int)CommonFunction.ButtnoKbn.Farm)
         {
             objCommonControls.imgBlackBack.gameObject.SetActive(false);
             SetButtonBarEnable(true);
