@@ -108,7 +108,7 @@ public class CommonManager : ManagerBase
     {
         //unload only scnStart(aim to flush title bgm by bug)
         isUnloaded = false;
-        StartCoroutine(UnloadSceneForCoroutine("scnTitle"));
+        StartCoroutine(UnloadSceneForCoroutine(CommonFunction.C_SceneName_Title));
         while (isUnloaded == false)
         {
             yield return new WaitForSeconds(0.1f);
@@ -117,34 +117,34 @@ public class CommonManager : ManagerBase
         //unload all scene
 
         isUnloaded = false;
-        StartCoroutine(UnloadSceneForCoroutine("scnHome"));
+        StartCoroutine(UnloadSceneForCoroutine(CommonFunction.C_SceneName_Home));
         while (isUnloaded == false)
         {
             yield return new WaitForSeconds(0.1f);
         }
 
         isUnloaded = false;
-        StartCoroutine(UnloadSceneForCoroutine("scnShop"));
+        StartCoroutine(UnloadSceneForCoroutine(CommonFunction.C_SceneName_Shop));
         while (isUnloaded == false)
         {
             yield return new WaitForSeconds(0.1f);
         }
 
         isUnloaded = false;
-        StartCoroutine(UnloadSceneForCoroutine("scnOpening"));
+        StartCoroutine(UnloadSceneForCoroutine(CommonFunction.C_SceneName_Opening));
         while (isUnloaded == false)
         {
             yield return new WaitForSeconds(0.1f);
         }
 
         isUnloaded = false;
-        StartCoroutine(UnloadSceneForCoroutine("scnEnding"));
+        StartCoroutine(UnloadSceneForCoroutine(CommonFunction.C_SceneName_Ending));
         while (isUnloaded == false)
         {
             yield return new WaitForSeconds(0.1f);
         }
 
-        StartCoroutine(LoadSceneForCoroutine("scnTitle"));
+        StartCoroutine(LoadSceneForCoroutine(CommonFunction.C_SceneName_Title));
     }
     /// <summary>
     /// Runs once from Start before any scene loads. It makes sure the saved tables exist, the
@@ -154,7 +154,7 @@ public class CommonManager : ManagerBase
     private void InitializeData()
     {
         //RemoveAllDB
-        int isInitialized = PlayerPrefs.GetInt("MayQueenGirl1_init");
+        int isInitialized = PlayerPrefs.GetInt(CommonFunction.C_SaveKey_Init);
         if (myDBManager == null)
         {
             myDBManager = DBManager.GetInstance();
@@ -162,7 +162,7 @@ public class CommonManager : ManagerBase
         if (isInitialized == 0)
         {
             DBChecker.DeleteAll(myDBManager.GetDynamicManager());
-            PlayerPrefs.SetInt("MayQueenGirl1_init", 1);
+            PlayerPrefs.SetInt(CommonFunction.C_SaveKey_Init, 1);
             // The flag is saved before DBChecker.Execute runs. Because of this, a crash later in
             // startup will not cause the wipe to run again on the next launch.
             PlayerPrefs.Save();
@@ -478,7 +478,7 @@ public class CommonManager : ManagerBase
     }
     public void LoadShopScene()
     {
-        StartCoroutine(LoadSceneForCoroutine("scnShop"));
+        StartCoroutine(LoadSceneForCoroutine(CommonFunction.C_SceneName_Shop));
     }
     /// <summary>
     /// The shop reference is cleared before the unload check. The shop is therefore unreachable
@@ -489,7 +489,7 @@ public class CommonManager : ManagerBase
     {
         myShopManager = null;
 
-        if (UnloadScene("scnShop") == false)
+        if (UnloadScene(CommonFunction.C_SceneName_Shop) == false)
         {
             return;
         }
@@ -930,7 +930,7 @@ public class CommonManager : ManagerBase
             if (myRealTime.Year != DateTime.MinValue.Year)
             {
                 string nowDateTime = CommonFunction.GetNowDate().ToString("yyyy-MM-dd-HH-mm-ss");
-                PlayerPrefs.SetString("MayQueenGirl1_date", nowDateTime);
+                PlayerPrefs.SetString(CommonFunction.C_SaveKey_OutDt, nowDateTime);
             }
             PlayerPrefs.Save();
 
@@ -988,7 +988,7 @@ public class CommonManager : ManagerBase
             if (myRealTime.Year != DateTime.MinValue.Year)
             {
                 string nowDateTime = CommonFunction.GetNowDate().ToString("yyyy-MM-dd-HH-mm-ss");
-                PlayerPrefs.SetString("MayQueenGirl1_date", nowDateTime);
+                PlayerPrefs.SetString(CommonFunction.C_SaveKey_OutDt, nowDateTime);
             }
 
             //現在の状態を保存する処理

@@ -340,7 +340,6 @@ public partial class HomeManager : ManagerBase
         CommonManager.IsBusy = true;
         CommonManager.IsUpdatingData = true;
         string streamAssetsImagePath = Application.streamingAssetsPath + "/srcimage.png";
-        string EnglishTitle = "MayQueenGirl";
         string JapaneseTitle = "メークインガール";
         string Body = "おいしい野菜とアイドルの卵を育てています!! #" + JapaneseTitle;
         // The reward of 3 seeds and the share timestamp are saved before the share sheet opens, so
@@ -350,10 +349,9 @@ public partial class HomeManager : ManagerBase
 
         var nowDt = CommonFunction.GetNowDate();
         string strNowTime = nowDt.ToString("yyyy-MM-dd-HH-mm-ss");
-        // The key is "MayQueenGirl1_sns", and GetSharedDate reads it with the same prefix and
-        // suffix; both places must stay in step. The format yyyy-MM-dd-HH-mm-ss is parsed back by
+        // GetSharedDate reads the same key. The format yyyy-MM-dd-HH-mm-ss is parsed back by
         // GetSavedDate.
-        PlayerPrefs.SetString(EnglishTitle + "1_sns", strNowTime);
+        PlayerPrefs.SetString(CommonFunction.C_SaveKey_SnsDt, strNowTime);
         PlayerPrefs.Save();
         // The image in StreamingAssets is read through WWW because on Android that path can lie
         // inside the package and not on the file system. It is copied to the cache so that the
@@ -382,8 +380,7 @@ public partial class HomeManager : ManagerBase
 
     private System.DateTime GetSharedDate()
     {
-        string EnglishTitle = "MayQueenGirl";
-        string strNowTime = PlayerPrefs.GetString(EnglishTitle + "1_sns");
+        string strNowTime = PlayerPrefs.GetString(CommonFunction.C_SaveKey_SnsDt);
         if (string.IsNullOrEmpty(strNowTime))
         {
             return System.DateTime.MinValue;
@@ -731,7 +728,7 @@ public partial class HomeManager : ManagerBase
                 if (CommonManager.myRealTime.Year != System.DateTime.MinValue.Year)
                 {
                     string now = CommonFunction.GetNowDate().ToString("yyyy-MM-dd-HH-mm-ss");
-                    PlayerPrefs.SetString("MayQueenGirl1_date", now);
+                    PlayerPrefs.SetString(CommonFunction.C_SaveKey_OutDt, now);
                     PlayerPrefs.Save();
                     SaveFarmState();
                 }
@@ -746,7 +743,7 @@ public partial class HomeManager : ManagerBase
                 myBgmManager.Stop();
                 CommonManager.IsUpdatingData = false;
                 PlaySE(CommonFunction.EffectNo.kettei, 1);
-                ChangeScene("scnHome", "scnLive");
+                ChangeScene(CommonFunction.C_SceneName_Home, CommonFunction.C_SceneName_Live);
                 return;
             case CommonFunction.ConfirmMode.AlreadySeed:
                 CommonManager.IsUpdatingData = false;

@@ -609,7 +609,7 @@ public partial class HomeManager : ManagerBase
 		// The timestamp is saved in this fixed format, and SetAdsStatus reads it back with
 		// GetSavedDate to measure the 20-minute gap.
 		string strNowTime = System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss");
-		PlayerPrefs.SetString("MayQueenGirl1_date_ads", strNowTime);
+		PlayerPrefs.SetString(CommonFunction.C_SaveKey_AdsDt, strNowTime);
 		PlayerPrefs.Save();
 
 		this.InitializeConfirmControls();
@@ -676,7 +676,7 @@ public partial class HomeManager : ManagerBase
 			this.PlaySE(CommonFunction.EffectNo.shop);
 			this.ChangedMoney();
 			string strNowTime = System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss");
-			PlayerPrefs.SetString("MayQueenGirl1_date_ads", strNowTime);
+			PlayerPrefs.SetString(CommonFunction.C_SaveKey_AdsDt, strNowTime);
 			PlayerPrefs.Save();
 			if (this.crtnAds != null) {
 				this.StopCoroutine(this.crtnAds);
@@ -986,7 +986,7 @@ public partial class HomeManager : ManagerBase
 	/// </summary>
 	private void SetAdsStatus()
 	{
-		string strSavedDate = PlayerPrefs.GetString("MayQueenGirl1_date_ads");
+		string strSavedDate = PlayerPrefs.GetString(CommonFunction.C_SaveKey_AdsDt);
 		if (string.IsNullOrEmpty(strSavedDate)) {
 			// 再生記録がないため、表示
 			this.SetInformationState(Information_Bonus, true);
@@ -998,7 +998,7 @@ public partial class HomeManager : ManagerBase
 		// place, so the bonus is delayed a full 20 minutes instead of appearing right away.
 		if (recDate.Year == System.DateTime.MinValue.Year) {
 			string nowDate = System.DateTime.Now.ToString("yyyy-MM-dd-HH-mm-ss");
-			PlayerPrefs.SetString("MayQueenGirl1_date_ads", nowDate);
+			PlayerPrefs.SetString(CommonFunction.C_SaveKey_AdsDt, nowDate);
 			PlayerPrefs.Save();
 
 			this.crtnAds = this.StartCoroutine(this.SetAdsStatusRoutine());

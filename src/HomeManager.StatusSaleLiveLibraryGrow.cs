@@ -785,7 +785,7 @@ public partial class HomeManager : ManagerBase
 		// time is never stored.
 		if (CommonManager.myRealTime.Year != DateTime.MinValue.Year) {
 			string nowDate = CommonFunction.GetNowDate().ToString ("yyyy-MM-dd-HH-mm-ss");
-			PlayerPrefs.SetString ("MayQueenGirl1_date", nowDate);
+			PlayerPrefs.SetString (CommonFunction.C_SaveKey_OutDt, nowDate);
 			PlayerPrefs.Save ();
 			SaveFarmState ();
 		}

@@ -187,7 +187,7 @@ public partial class HomeManager : ManagerBase
         if (CommonManager.myRealTime.Year != DateTime.MinValue.Year)
         {
             string td = CommonFunction.GetNowDate().ToString("yyyy-MM-dd-HH-mm-ss");
-            PlayerPrefs.SetString("MayQueenGirl1_date", td);
+            PlayerPrefs.SetString(CommonFunction.C_SaveKey_OutDt, td);
             PlayerPrefs.Save();
         }
 

@@ -577,7 +577,7 @@ public partial class HomeManager : ManagerBase
                 // (DateTime.MinValue) means the real date was never fetched. The format gives six
                 // dash-separated parts, which GetSavedDate expects.
                 string curDate = CommonFunction.GetNowDate().ToString("yyyy-MM-dd-HH-mm-ss");
-                PlayerPrefs.SetString("MayQueenGirl1_date", curDate);
+                PlayerPrefs.SetString(CommonFunction.C_SaveKey_OutDt, curDate);
                 PlayerPrefs.Save();
                 //現在の畑を保存
                 SaveFarmState();
@@ -705,13 +705,13 @@ public partial class HomeManager : ManagerBase
     private void SetOutDate()
     {
         //前回ログアウトした時刻を取得
-        string strSDate =  PlayerPrefs.GetString("MayQueenGirl1_date");
+        string strSDate =  PlayerPrefs.GetString(CommonFunction.C_SaveKey_OutDt);
         // On the first launch the current time is saved, but strSDate stays empty, so GetSavedDate
         // returns MinValue and the block below sets OutDate to now.
         if (string.IsNullOrEmpty(strSDate))
         {
             string curDate = CommonFunction.GetNowDate().ToString("yyyy-MM-dd-HH-mm-ss");
-            PlayerPrefs.SetString("MayQueenGirl1_date", curDate);
+            PlayerPrefs.SetString(CommonFunction.C_SaveKey_OutDt, curDate);
             PlayerPrefs.Save();
         }
         // A stored value that can't be parsed gives MinValue, which is caught by the check below.
@@ -724,7 +724,7 @@ public partial class HomeManager : ManagerBase
             string curDate = cNow.ToString("yyyy-MM-dd-HH-mm-ss");
             // The current time is saved as the close time, so the next session has something to
             // measure from. For this session, elapsed time counts as zero.
-            PlayerPrefs.SetString("MayQueenGirl1_date", curDate);
+            PlayerPrefs.SetString(CommonFunction.C_SaveKey_OutDt, curDate);
             PlayerPrefs.Save();
             // 今回は現在時刻を設定
             OutDate = cNow;

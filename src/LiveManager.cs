@@ -1599,14 +1599,14 @@ public class LiveManager : ManagerBase
         {
             CommonManager.IsBusy = true;
             PlaySE(CommonFunction.EffectNo.kettei, 1);
-            ChangeScene("scnLive", "scnHome");
+            ChangeScene(CommonFunction.C_SceneName_Live, CommonFunction.C_SceneName_Home);
         }
         else
         if (BeginSenario() == false)
         {
             CommonManager.IsBusy = true;
             PlaySE(CommonFunction.EffectNo.kettei, 1);
-            ChangeScene("scnLive", "scnHome");
+            ChangeScene(CommonFunction.C_SceneName_Live, CommonFunction.C_SceneName_Home);
         }
     }
     
@@ -2069,11 +2069,11 @@ public class LiveManager : ManagerBase
         // Stages 10 and 11 lead to the ending scene instead of home.
         if (onClearedStageNo == 10 || onClearedStageNo == 11)
         {
-            ChangeScene("scnLive", "scnEnding");
+            ChangeScene(CommonFunction.C_SceneName_Live, CommonFunction.C_SceneName_Ending);
         }
         else
         {
-            ChangeScene("scnLive", "scnHome");
+            ChangeScene(CommonFunction.C_SceneName_Live, CommonFunction.C_SceneName_Home);
         }
     }
 
@@ -2202,7 +2202,7 @@ public class LiveManager : ManagerBase
         CommonManager.IsBusy = true;
         Time.timeScale = 1;
         PlaySE(CommonFunction.EffectNo.cancel, 1);
-        ChangeScene("scnLive", "scnHome");
+        ChangeScene(CommonFunction.C_SceneName_Live, CommonFunction.C_SceneName_Home);
     }
 
     public void OnOptionButton_Clicked()
@@ -2218,7 +2218,7 @@ public class LiveManager : ManagerBase
         PlaySE(CommonFunction.EffectNo.button);
 
         // 保存されているオプション設定を取得する。
-        int efStage = GetSavedOptionValue("MayQueenGirl1_option_stagelight");
+        int efStage = GetSavedOptionValue(CommonFunction.C_SaveKey_Option_StageLight);
         // Saved option values: 0 means unset, 1 is ON and 2 is OFF. Stage lights default to ON and
         // pen lights to OFF.
         if (efStage == 0)
@@ -2227,14 +2227,14 @@ public class LiveManager : ManagerBase
         }
         tglStageLight.isOn = (efStage == 1); // 1 = ON, 2 = OFF
 
-        int efPen = GetSavedOptionValue("MayQueenGirl1_option_penlight");
+        int efPen = GetSavedOptionValue(CommonFunction.C_SaveKey_Option_PenLight);
         if (efPen == 0)
         {
             efPen = 2; // ペンライトは初期値OFF
         }
         tglPenLight.isOn = (efPen == 1);
 
-        int efCatcher = GetSavedOptionValue("MayQueenGirl1_option_catcher");
+        int efCatcher = GetSavedOptionValue(CommonFunction.C_SaveKey_Option_Catcher);
 
         EITEM chkRec = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == 30012);
         // The catcher toggle is forced OFF without item 30012, but a saved ON value is kept for
@@ -2258,21 +2258,21 @@ public class LiveManager : ManagerBase
     private void SetOptionState()
     {
         // 保存されているオプション設定を取得する。
-        int efStage = GetSavedOptionValue("MayQueenGirl1_option_stagelight");
+        int efStage = GetSavedOptionValue(CommonFunction.C_SaveKey_Option_StageLight);
         if (efStage == 0)
         {
             efStage = 1;
         }
         isEffect_StageLight = (efStage == 1); // 1 = ON, 2 = OFF
 
-        int efPen = GetSavedOptionValue("MayQueenGirl1_option_penlight");
+        int efPen = GetSavedOptionValue(CommonFunction.C_SaveKey_Option_PenLight);
         if(efPen == 0)
         {
             efPen = 2; // ペンライトは初期値OFF
         }
         isEffect_PenLight = (efPen == 1);
 
-        int efCatcher = GetSavedOptionValue("MayQueenGirl1_option_catcher");
+        int efCatcher = GetSavedOptionValue(CommonFunction.C_SaveKey_Option_Catcher);
 
         EITEM chkRec = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == 30012);
         if(chkRec == null || chkRec.ItemCd == 0)
@@ -2310,21 +2310,21 @@ public class LiveManager : ManagerBase
         {
             efStage = 2;
         }
-        PlayerPrefs.SetInt("MayQueenGirl1_option_stagelight", efStage);
+        PlayerPrefs.SetInt(CommonFunction.C_SaveKey_Option_StageLight, efStage);
 
         int efPen = 1;
         if (tglPenLight.isOn == false)
         {
             efPen = 2;
         }
-        PlayerPrefs.SetInt("MayQueenGirl1_option_penlight", efPen);
+        PlayerPrefs.SetInt(CommonFunction.C_SaveKey_Option_PenLight, efPen);
         
         int efCatcher = 1;
         if(tglCatcher.isOn == false)
         {
             efCatcher = 2;
         }
-        PlayerPrefs.SetInt("MayQueenGirl1_option_catcher", efCatcher);
+        PlayerPrefs.SetInt(CommonFunction.C_SaveKey_Option_Catcher, efCatcher);
 
         // そのままゲームを終了したときのために強制的にセーブ
         PlayerPrefs.Save();

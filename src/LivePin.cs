@@ -46,7 +46,7 @@ public class LivePin : MonoBehaviour
 			return;
 
 		//落下物とぶつかったら
-		if(collision.gameObject.tag.Equals("LiveThrowItem"))
+		if(collision.gameObject.tag.Equals(CommonFunction.CustomTag_LiveThrowItem))
 		{
 			cCount++;
 			// A pin hides itself on the second falling-item hit and resets its count for the next

@@ -62,7 +62,7 @@ public class LiveThrowitem : MonoBehaviour
 		
 		switch(collision.gameObject.tag )
 		{
-		case "LiveSuccessBorder":
+		case CommonFunction.CustomTag_LiveSuccessBorder:
 			switch(ItemKbn)
 			{
 			case CommonFunction.ThrowItemKbn.VoltageUp:
@@ -93,13 +93,13 @@ public class LiveThrowitem : MonoBehaviour
 			
 			Destroy(this.gameObject);
 		break;
-		case "LivePin":
+		case CommonFunction.CustomTag_LivePin:
 			// Only pin hits count toward the bonus; collisions with other falling items play an
 			// effect but leave the count unchanged.
 			teqCnt++;
 			myEffectManager.Play(CommonFunction.EffectNo.pin, 1);
 		break;
-		case "LiveThrowItem":
+		case CommonFunction.CustomTag_LiveThrowItem:
 			myEffectManager.Play(CommonFunction.EffectNo.pin, 1);
 		break;
 		}

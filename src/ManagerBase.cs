@@ -18,10 +18,10 @@ public class ManagerBase : MonoBehaviour
     protected void AwakeBase()
     {
         //呼び出し元のシーンがscnCommonではない場合はここで強制的にscnCommonをロードする
-        if (CommonFunction.IsSceneLoaded("scnCommon") != true)
+        if (CommonFunction.IsSceneLoaded(CommonFunction.C_SceneName_Common) != true)
         {
             //ロードを開始する
-            StartCoroutine(CommonFunction.LoadScene("scnCommon"));
+            StartCoroutine(CommonFunction.LoadScene(CommonFunction.C_SceneName_Common));
             return;
         }
     }

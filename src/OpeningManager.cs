@@ -518,7 +518,7 @@ public class OpeningManager : ManagerBase
             CommonManager.IsBusy = true;
             myBgmManager.Stop();
             PlaySE(CommonFunction.EffectNo.kettei, 1);
-            ChangeScene("scnOpening", "scnHome");
+            ChangeScene(CommonFunction.C_SceneName_Opening, CommonFunction.C_SceneName_Home);
             return;
         }
         // Only the first tap after the titles opens the selections; later taps on the panel do

@@ -35,11 +35,11 @@ public class TitleManager : ManagerBase
         ESTATUS status = myDBManager.SelectEStatus();
         if (string.IsNullOrEmpty(status.CharaName))
         {
-            ChangeScene("scnTitle", "scnOpening");
+            ChangeScene(CommonFunction.C_SceneName_Title, CommonFunction.C_SceneName_Opening);
         }
         else
         {
-            ChangeScene("scnTitle", "scnHome");
+            ChangeScene(CommonFunction.C_SceneName_Title, CommonFunction.C_SceneName_Home);
         }
     }
 }
