@@ -203,7 +203,7 @@ public class EndingManager : ManagerBase
     private void BeginStafffRoll()
     {
         // Stage 10 uses scenario list 90; any other stage uses 91.
-        if (CommonManager.LiveStageNo == 10)
+        if (CommonManager.LiveStageNo == CommonFunction.C_LastStage_No)
         {
             this.senarioList = CommonFunction.GetSenarioList(90, this.myCommonManager.myStatus.CharaName);
         }

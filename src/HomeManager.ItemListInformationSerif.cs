@@ -419,25 +419,25 @@ public partial class HomeManager : ManagerBase
 				this.objCommonControls.txtInfo_Hiryo.text = "バケツに肥料がありません";
 				this.SetInformationState(Information_Hiryo, true);
 			}
-		} else if (setHiryo < 4) { // 肥料1~3
+		} else if (setHiryo < CommonFunction.C_HiryoLimit_65) { // 肥料1~3
 			if (this.objCommonControls.HiryoStatus != 3) {
 				this.objCommonControls.HiryoStatus = 3;
 				this.objCommonControls.txtInfo_Hiryo.text = "バケツの肥料があとわずかです";
 				this.SetInformationState(Information_Hiryo, true);
 			}
-		} else if (setHiryo < 8) { // 肥料4~7
+		} else if (setHiryo < CommonFunction.C_HiryoLimit_80) { // 肥料4~7
 			if (this.objCommonControls.HiryoStatus != 2) {
 				this.objCommonControls.HiryoStatus = 2;
 				this.objCommonControls.txtInfo_Hiryo.text = "バケツの肥料が少なくなっています";
 				this.SetInformationState(Information_Hiryo, true);
 			}
-		} else if (setHiryo < 12) { // 肥料8~11
+		} else if (setHiryo < CommonFunction.C_HiryoLimit_100) { // 肥料8~11
 			if (this.objCommonControls.HiryoStatus != 1) {
 				this.objCommonControls.HiryoStatus = 1;
 				this.objCommonControls.txtInfo_Hiryo.text = "バケツの肥料が減っています";
 				this.SetInformationState(Information_Hiryo, true);
 			}
-		} else if (setHiryo >= 12) { // 肥料12~
+		} else if (setHiryo >= CommonFunction.C_HiryoLimit_100) { // 肥料12~
 			if (this.objCommonControls.HiryoStatus != 0) {
 				this.objCommonControls.HiryoStatus = 0;
 				this.objCommonControls.txtInfo_Hiryo.text = "バケツに肥料がありません";
@@ -458,17 +458,17 @@ public partial class HomeManager : ManagerBase
 		if (setHiryo == 0) { // 肥料0
 			return 0.5f;
 		}
-		if (setHiryo < 4) { // 肥料1~3
+		if (setHiryo < CommonFunction.C_HiryoLimit_65) { // 肥料1~3
 			// Fertilizer amounts map to growth-rate multipliers: 0 to 3 gives 0.5, 4 to 7 gives
 			// 0.65, 8 to 11 gives 0.8, and 12 or more gives 1.0. A missing fertilizer record
 			// counts as empty, so it also returns 0.5. For example, a value of 7.5 is below 8 and
 			// returns 0.65.
 			return 0.5f;
 		}
-		if (setHiryo < 8) { //肥料4~7
+		if (setHiryo < CommonFunction.C_HiryoLimit_80) { //肥料4~7
 			return 0.65f;
 		}
-		if (setHiryo < 12) { //肥料8~11
+		if (setHiryo < CommonFunction.C_HiryoLimit_100) { //肥料8~11
 			return 0.8f;
 		}
 		return 1.0f;
@@ -798,7 +798,7 @@ public partial class HomeManager : ManagerBase
 		} else {
 			this.objCommonControls.txtSerif.text = string.Empty;
 			this.objCommonControls.objSerif.SetActive(true);
-			this.StartCoroutine(this.DelayDisplaySerif(0.08f, this.objCommonControls.txtSerif, this.serifMsg));
+			this.StartCoroutine(this.DelayDisplaySerif(CommonFunction.C_TalkInterval, this.objCommonControls.txtSerif, this.serifMsg));
 			if (isTutorial) {
 				this.serifMsg = string.Empty;
 			}
@@ -1009,7 +1009,7 @@ public partial class HomeManager : ManagerBase
 
 		// The bonus appears 20 minutes (1200 seconds) after the last ad. Until then the check
 		// repeats every 60 seconds, so it can appear up to a minute late.
-		if (dif >= 1200f) { // 20min
+		if (dif >= CommonFunction.C_Ads_CheckSecond) { // 20min
 			// 20分おきに表示
 			this.SetInformationState(Information_Bonus, true);
 			return;

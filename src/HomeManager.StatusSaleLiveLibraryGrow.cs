@@ -531,7 +531,7 @@ public partial class HomeManager : ManagerBase
 		if (myCommonManager.myStatus.StoryNo > 1)
 			objLiveControls.StageNo = myCommonManager.myStatus.StoryNo;
 
-		if (objLiveControls.StageNo == 11)
+		if (objLiveControls.StageNo == CommonFunction.C_LastStage_No2)
 			objLiveControls.txtStageLevel.text = "Special";
 		else
 			objLiveControls.txtStageLevel.text = "レベル" + objLiveControls.StageNo.ToString ();
@@ -598,7 +598,7 @@ public partial class HomeManager : ManagerBase
 
 		PlaySE (CommonFunction.EffectNo.button);
 
-		if (objLiveControls.StageNo == 11)
+		if (objLiveControls.StageNo == CommonFunction.C_LastStage_No2)
 			objLiveControls.txtStageLevel.text = "Special";
 		else
 			objLiveControls.txtStageLevel.text = "レベル" + objLiveControls.StageNo.ToString ();
@@ -614,7 +614,7 @@ public partial class HomeManager : ManagerBase
 		if (CommonManager.IsReadyDisplay)
 			PlaySE (CommonFunction.EffectNo.button);
 
-		if (objLiveControls.StageNo == 11)
+		if (objLiveControls.StageNo == CommonFunction.C_LastStage_No2)
 			objLiveControls.txtStageLevel.text = "Special";
 		else
 			objLiveControls.txtStageLevel.text = "レベル" + objLiveControls.StageNo.ToString ();

@@ -734,23 +734,23 @@ public partial class HomeManager : ManagerBase
         // to 8 at 0.65. Each tier's count is the amount divided by HiryoValue. For example, with
         // hiryo 20 and HiryoValue 2: dec100 = 4, dec80 = 2 and dec65 = 2. The rest runs at 0.5
         // with no limit.
-        if (hiryo >= 12)
+        if (hiryo >= CommonFunction.C_HiryoLimit_100)
         {
-            double loopRemind = hiryo - 12;
+            double loopRemind = hiryo - CommonFunction.C_HiryoLimit_100;
             dec100 = Math.Floor(loopRemind / hiryoValue) * 1;
             hiryo -= loopRemind;
         }
 
-        if (hiryo >= 8)
+        if (hiryo >= CommonFunction.C_HiryoLimit_80)
         {
-            double loopRemind = hiryo - 8;
+            double loopRemind = hiryo - CommonFunction.C_HiryoLimit_80;
             dec80 = Math.Floor(loopRemind / hiryoValue) * 1;
             hiryo -= loopRemind;
         }
 
-        if (hiryo >= 4)
+        if (hiryo >= CommonFunction.C_HiryoLimit_65)
         {
-            double loopRemind = hiryo - 4;
+            double loopRemind = hiryo - CommonFunction.C_HiryoLimit_65;
             dec65 = Math.Floor(loopRemind / hiryoValue) * 1;
             hiryo -= loopRemind;
         }

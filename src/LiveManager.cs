@@ -1096,17 +1096,17 @@ public class LiveManager : ManagerBase
             return false;
         }
         // StoryNo above 11 has no further rank to reach.
-        if(myCommonManager.myStatus.StoryNo > 11)
+        if(myCommonManager.myStatus.StoryNo > CommonFunction.C_LastStage_No2)
         {
             return false;
         }
         // クリア判定用
-        if (myCommonManager.myStatus.StoryNo == 10)
+        if (myCommonManager.myStatus.StoryNo == CommonFunction.C_LastStage_No)
         {
             // クリア
             myCommonManager.myStatus.IsCleared = 1;
         }
-        else if (myCommonManager.myStatus.StoryNo == 11)
+        else if (myCommonManager.myStatus.StoryNo == CommonFunction.C_LastStage_No2)
         {
             // エンディング見た
             myCommonManager.myStatus.IsCleared = 2;
@@ -2067,7 +2067,7 @@ public class LiveManager : ManagerBase
         PlaySE(CommonFunction.EffectNo.kettei, 1);
 
         // Stages 10 and 11 lead to the ending scene instead of home.
-        if (onClearedStageNo == 10 || onClearedStageNo == 11)
+        if (onClearedStageNo == CommonFunction.C_LastStage_No || onClearedStageNo == CommonFunction.C_LastStage_No2)
         {
             ChangeScene(CommonFunction.C_SceneName_Live, CommonFunction.C_SceneName_Ending);
         }
@@ -2097,7 +2097,7 @@ public class LiveManager : ManagerBase
         {
             StopCoroutine(crnDelayDisplayString);
         }
-        crnDelayDisplayString = StartCoroutine(DelayDisplayString(0.08f, txtSerif, naiyo));
+        crnDelayDisplayString = StartCoroutine(DelayDisplayString(CommonFunction.C_TalkInterval, txtSerif, naiyo));
         return true;
     }
 

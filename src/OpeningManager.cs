@@ -323,7 +323,7 @@ public class OpeningManager : ManagerBase
         }
 
         // 少しずつ文字列を更新する
-        crnDelayDisplayString = StartCoroutine(DelayDisplayString(0.08f, txtSerif, serif.Naiyo));
+        crnDelayDisplayString = StartCoroutine(DelayDisplayString(CommonFunction.C_TalkInterval, txtSerif, serif.Naiyo));
 
         return true;
     }
