@@ -32,42 +32,42 @@ public class HelpCommonWindow : MonoBehaviour
         this.objPrefabList = new List<GameObject>();
         switch (typeKbn)
         {
-            case 2:
+            case (int)CommonFunction.HelpEnum.Kihon:
                 this.txtTitle.text = "基本項目";
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Kihon1"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Kihon2"));
                 break;
-            case 3:
+            case (int)CommonFunction.HelpEnum.Farm:
                 this.txtTitle.text = "ファーム";
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Fram1"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Fram2"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Fram3"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Fram4"));
                 break;
-            case 4:
+            case (int)CommonFunction.HelpEnum.MyHome:
                 this.txtTitle.text = "自宅";
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_MyHome1"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_MyHome2"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_MyHome3"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_MyHome4"));
                 break;
-            case 5:
+            case (int)CommonFunction.HelpEnum.Sale:
                 this.txtTitle.text = "出荷";
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Sale"));
                 break;
-            case 6:
+            case (int)CommonFunction.HelpEnum.Shop:
                 this.txtTitle.text = "ショップ";
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Shop1"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Shop2"));
                 break;
-            case 7:
+            case (int)CommonFunction.HelpEnum.Live:
                 this.txtTitle.text = "ライブ";
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Live1"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Live2"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Live3"));
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Live4"));
                 break;
-            case 8:
+            case (int)CommonFunction.HelpEnum.Option:
                 this.txtTitle.text = "設定";
                 this.objPrefabList.Add(Resources.Load<GameObject>("help/HelpObject_Option1"));
                 break;

@@ -23,7 +23,7 @@ public class HelpMenuWindow : MonoBehaviour
             this.myEffectManager.Play(CommonFunction.EffectNo.button, -1);
         }
 
-        if (typeKbn == 1)
+        if (typeKbn == (int)CommonFunction.HelpEnum.First)
         {
             if (this.objPrefab_First == null)
             {

@@ -704,21 +704,21 @@ public partial class HomeManager : ManagerBase
 
 		int Kbn = this.myCommonManager.myStatus.SystemKbn;
 		switch (Kbn) {
-		case 1:
+		case (int)CommonFunction.SystemKbnEnum.StageClear:
 			// 新ランク解放
 			if (this.myCommonManager.myStatus.IsCleared == 0) {
 				// 全ステージ解放の確認
 				PlaySE(CommonFunction.EffectNo.dondon, CommonFunction.EffectCh.CloseJingle);
 				// SystemKbn is reset and saved before the window opens, so the notice is shown
 				// only once.
-				this.myCommonManager.myStatus.SystemKbn = 0;
+				this.myCommonManager.myStatus.SystemKbn = (int)CommonFunction.SystemKbnEnum.None;
 				UpdateData(this.myCommonManager.myStatus);
 				ShowConfirmWindow(CommonFunction.ConfirmMode.RankUp);
 
 			} else if (this.myCommonManager.myStatus.IsCleared == 1) {
 				// スペシャルステージ解放の確認
 				PlaySE(CommonFunction.EffectNo.dondon, CommonFunction.EffectCh.CloseJingle);
-				this.myCommonManager.myStatus.SystemKbn = 0;
+				this.myCommonManager.myStatus.SystemKbn = (int)CommonFunction.SystemKbnEnum.None;
 				UpdateData(this.myCommonManager.myStatus);
 				ShowConfirmWindow("スペシャルステージが\r\n解放されました！");
 			}

@@ -1124,7 +1124,7 @@ public class LiveManager : ManagerBase
         txtResult_Exit.text = "次へ";
 
         // 0 ＝ 拠点画面、1＝ ストーリー紹介
-        myCommonManager.myStatus.SystemKbn = 1;
+        myCommonManager.myStatus.SystemKbn = (int)CommonFunction.SystemKbnEnum.StageClear;
         isRankUp = true;
         return true;
     }
