@@ -708,7 +708,7 @@ public class CommonFunction
         // ItemKbnEnum). Any other kind returns an empty string.
         switch (itemKbn)
         {
-            case 3:
+            case (int)ItemKbnEnum.Wig:
                 // An equipped EITEM is compared against only when it has been given a SeqNo.
                 // Otherwise the slot's RITEM is used.
                 if (myTStatus.recEquipE1 != null && myTStatus.recEquipE1.SeqNo > 0)
@@ -720,7 +720,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR1;
                 }
                 break;
-            case 4:
+            case (int)ItemKbnEnum.Eye:
                 if (myTStatus.recEquipE2 != null && myTStatus.recEquipE2.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE2;
@@ -730,7 +730,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR2;
                 }
                 break;
-            case 5:
+            case (int)ItemKbnEnum.Wear:
                 if (myTStatus.recEquipE3 != null && myTStatus.recEquipE3.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE3;
@@ -740,7 +740,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR3;
                 }
                 break;
-            case 6:
+            case (int)ItemKbnEnum.Bottoms:
                 if (myTStatus.recEquipE4 != null && myTStatus.recEquipE4.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE4;
@@ -750,7 +750,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR4;
                 }
                 break;
-            case 7:
+            case (int)ItemKbnEnum.Shoes:
                 if (myTStatus.recEquipE5 != null && myTStatus.recEquipE5.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE5;
@@ -800,7 +800,7 @@ public class CommonFunction
         EITEM equipE = null;
         switch (itemKbn)
         {
-            case 3:
+            case (int)ItemKbnEnum.Wig:
                 if (myTStatus.recEquipE1 != null && myTStatus.recEquipE1.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE1;
@@ -810,7 +810,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR1;
                 }
                 break;
-            case 4:
+            case (int)ItemKbnEnum.Eye:
                 if (myTStatus.recEquipE2 != null && myTStatus.recEquipE2.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE2;
@@ -820,7 +820,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR2;
                 }
                 break;
-            case 5:
+            case (int)ItemKbnEnum.Wear:
                 if (myTStatus.recEquipE3 != null && myTStatus.recEquipE3.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE3;
@@ -830,7 +830,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR3;
                 }
                 break;
-            case 6:
+            case (int)ItemKbnEnum.Bottoms:
                 if (myTStatus.recEquipE4 != null && myTStatus.recEquipE4.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE4;
@@ -840,7 +840,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR4;
                 }
                 break;
-            case 7:
+            case (int)ItemKbnEnum.Shoes:
                 if (myTStatus.recEquipE5 != null && myTStatus.recEquipE5.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE5;
@@ -907,7 +907,7 @@ public class CommonFunction
         EITEM equipE = null;
         switch (itemKbn)
         {
-            case 3:
+            case (int)ItemKbnEnum.Wig:
                 if (myTStatus.recEquipE1 != null && myTStatus.recEquipE1.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE1;
@@ -917,7 +917,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR1;
                 }
                 break;
-            case 4:
+            case (int)ItemKbnEnum.Eye:
                 if (myTStatus.recEquipE2 != null && myTStatus.recEquipE2.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE2;
@@ -927,7 +927,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR2;
                 }
                 break;
-            case 5:
+            case (int)ItemKbnEnum.Wear:
                 if (myTStatus.recEquipE3 != null && myTStatus.recEquipE3.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE3;
@@ -937,7 +937,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR3;
                 }
                 break;
-            case 6:
+            case (int)ItemKbnEnum.Bottoms:
                 if (myTStatus.recEquipE4 != null && myTStatus.recEquipE4.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE4;
@@ -947,7 +947,7 @@ public class CommonFunction
                     equipR = myTStatus.recEquipR4;
                 }
                 break;
-            case 7:
+            case (int)ItemKbnEnum.Shoes:
                 if (myTStatus.recEquipE5 != null && myTStatus.recEquipE5.SeqNo > 0)
                 {
                     equipE = myTStatus.recEquipE5;

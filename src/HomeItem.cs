@@ -99,7 +99,7 @@ public class HomeItem : MonoBehaviour
             // A seed with a next item shows that next item faded behind, and the held seed on
             // imgIcon2 in front. With no next item, imgIcon keeps whatever Clear left, which is
             // transparent.
-            if (r.ItemKbn == 1)
+            if (r.ItemKbn == (int)CommonFunction.ItemKbnEnum.Seed)
             {
                 // 種
                 if (dat.recRITEM_Next != null)
@@ -116,7 +116,7 @@ public class HomeItem : MonoBehaviour
             else
             {
                 // Kind 4 loads the x32 sprite variant; other kinds load x16.
-                if (dat.recRITEM.ItemKbn == 4)
+                if (dat.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Eye)
                 {
                     imgIcon.sprite = Resources.Load<Sprite>("item/img_item" + dat.recRITEM.IconNo.ToString() + "_x32");
                 }
@@ -138,8 +138,8 @@ public class HomeItem : MonoBehaviour
         imgRarelity5.gameObject.SetActive(false);
 
         // Kinds 9 and 10, and items without a positive icon, show no rarity.
-        if (r.ItemKbn != 9
-            && r.ItemKbn != 10
+        if (r.ItemKbn != (int)CommonFunction.ItemKbnEnum.SpecialItem
+            && r.ItemKbn != (int)CommonFunction.ItemKbnEnum.Other
             && r.IconNo > 0)
         {
             CommonFunction.SetRarelity(r.RareKbn
@@ -193,22 +193,22 @@ public class HomeItem : MonoBehaviour
 
         switch (myData.recRITEM.ItemKbn)
         {
-            case 3:
-            case 4:
-            case 5:
-            case 6:
-            case 7:
+            case (int)CommonFunction.ItemKbnEnum.Wig:
+            case (int)CommonFunction.ItemKbnEnum.Eye:
+            case (int)CommonFunction.ItemKbnEnum.Wear:
+            case (int)CommonFunction.ItemKbnEnum.Bottoms:
+            case (int)CommonFunction.ItemKbnEnum.Shoes:
                 // 変化手段・補修・武器・道具の場合
                 break;
-            case 1:
+            case (int)CommonFunction.ItemKbnEnum.Seed:
                 txtDescription.gameObject.SetActive(true);
                 txtDescription.text = "所持:" + myData.recEITEM.SeqNo.ToString();
                 break;
-            case 2:
+            case (int)CommonFunction.ItemKbnEnum.Yasai:
                 txtDescription.gameObject.SetActive(true);
                 txtDescription.text = "所持:" + myData.recEITEM.SeqNo.ToString();
                 break;
-            case 9:
+            case (int)CommonFunction.ItemKbnEnum.SpecialItem:
                 txtDescription.gameObject.SetActive(true);
                 txtDescription.text = "所持:" + myData.recEITEM.SeqNo.ToString();
                 break;
@@ -227,11 +227,11 @@ public class HomeItem : MonoBehaviour
 
         switch (myData.recRITEM.ItemKbn)
         {
-            case 3:
-            case 4:
-            case 5:
-            case 6:
-            case 7:
+            case (int)CommonFunction.ItemKbnEnum.Wig:
+            case (int)CommonFunction.ItemKbnEnum.Eye:
+            case (int)CommonFunction.ItemKbnEnum.Wear:
+            case (int)CommonFunction.ItemKbnEnum.Bottoms:
+            case (int)CommonFunction.ItemKbnEnum.Shoes:
                 break;
             default:
                 return;

@@ -309,15 +309,15 @@ public partial class HomeManager : ManagerBase
                 long addNum = selAll[i].SelNum;
                 RITEM rRec = selAll[i].recRITEM;
                 // 純水
-                if (rRec.ItemCd == 30017)
+                if (rRec.ItemCd == (int)CommonFunction.ItemCdEnum.HiryoFull)
                 {
                     addResult = myCommonManager.myTStatus.StorageMax;
                 }
-                else if (rRec.ItemCd == 10006)
+                else if (rRec.ItemCd == (int)CommonFunction.ItemCdEnum.Hiryo_10)
                 {
                     addResult += myCommonManager.myTStatus.StorageMax * 0.1f * addNum;
                 }
-                else if (rRec.ItemCd == 10007)
+                else if (rRec.ItemCd == (int)CommonFunction.ItemCdEnum.Hiryo_20)
                 {
                     addResult += myCommonManager.myTStatus.StorageMax * 0.2f * addNum;
                 }
@@ -646,7 +646,7 @@ public partial class HomeManager : ManagerBase
         RITEM rItem = item.GetItem().recRITEM;
         // Item kinds 3 to 7 are the five outfit slots, in the same order as the switch in the
         // equip routine: wig, eye, wear, bottoms, shoes.
-        if (rItem.ItemKbn == 3 || rItem.ItemKbn == 4 || rItem.ItemKbn == 5 || rItem.ItemKbn == 6 || rItem.ItemKbn == 7)
+        if (rItem.ItemKbn == (int)CommonFunction.ItemKbnEnum.Wig || rItem.ItemKbn == (int)CommonFunction.ItemKbnEnum.Eye || rItem.ItemKbn == (int)CommonFunction.ItemKbnEnum.Wear || rItem.ItemKbn == (int)CommonFunction.ItemKbnEnum.Bottoms || rItem.ItemKbn == (int)CommonFunction.ItemKbnEnum.Shoes)
         {
             objHomeControls.btnEquipConfirm_Equip.interactable = true;
             if (myCommonManager.myTStatus.recEquipR1 != null && rItem.ItemCd == myCommonManager.myTStatus.recEquipR1.ItemCd ||
@@ -665,9 +665,9 @@ public partial class HomeManager : ManagerBase
         {
             // 有効期間を見るために、「たべた」処理に変更し、確認メッセージを出す
             // グロースプラス君・グロースアップ君・プライスアップ君
-            if (rItem.ItemCd == 30014 ||
-                rItem.ItemCd == 30015 ||
-                rItem.ItemCd == 30016)
+            if (rItem.ItemCd == (int)CommonFunction.ItemCdEnum.TapGrowPlus_Inst ||
+                rItem.ItemCd == (int)CommonFunction.ItemCdEnum.GrowSpeedUp_Inst ||
+                rItem.ItemCd == (int)CommonFunction.ItemCdEnum.PriceUp_Inst)
             {
                 string strPreUsingMessage = string.Empty;
                 // 連続使用確認メッセージ
@@ -682,15 +682,15 @@ public partial class HomeManager : ManagerBase
                     }
                 }
                 PlaySE(CommonFunction.EffectNo.button);
-                if (rItem.ItemCd == 30014)
+                if (rItem.ItemCd == (int)CommonFunction.ItemCdEnum.TapGrowPlus_Inst)
                 {
                     ShowConfirmWindow(CommonFunction.ConfirmMode.GrowPlusItem, strPreUsingMessage);
                 }
-                else if (rItem.ItemCd == 30015)
+                else if (rItem.ItemCd == (int)CommonFunction.ItemCdEnum.GrowSpeedUp_Inst)
                 {
                     ShowConfirmWindow(CommonFunction.ConfirmMode.GrowUpItem, strPreUsingMessage);
                 }
-                else if (rItem.ItemCd == 30016)
+                else if (rItem.ItemCd == (int)CommonFunction.ItemCdEnum.PriceUp_Inst)
                 {
                     ShowConfirmWindow(CommonFunction.ConfirmMode.PriceUpItem, strPreUsingMessage);
                 }
@@ -714,9 +714,9 @@ public partial class HomeManager : ManagerBase
         long seqVoice = 0;
         long seqVisual = 0;
         long seqDance = 0;
-        EITEM eItemVoice = recs.Find(val => val.ItemCd == 10003);
-        EITEM eItemVisual = recs.Find(val => val.ItemCd == 10004);
-        EITEM eItemDance = recs.Find(val => val.ItemCd == 10005);
+        EITEM eItemVoice = recs.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.VoiceSenryo);
+        EITEM eItemVisual = recs.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.VisualSenryo);
+        EITEM eItemDance = recs.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.DanceSenryo);
         if (eItemVoice != null)
         {
             seqVoice = eItemVoice.SeqNo;
@@ -771,25 +771,25 @@ public partial class HomeManager : ManagerBase
         RITEM rItem = selectionItem.GetItem().recRITEM;
         switch (rItem.ItemKbn)
         {
-            case 3:
+            case (int)CommonFunction.ItemKbnEnum.Wig:
                 // Choosing the item already in the slot unequips it (0); otherwise it replaces the
                 // slot. The value is stored as ushort.
                 myCommonManager.myStatus.ItemCd1 = (ushort)((myCommonManager.myStatus.ItemCd1 == rItem.ItemCd) ? 0 : rItem.ItemCd);
                 break;
 
-            case 4:
+            case (int)CommonFunction.ItemKbnEnum.Eye:
                 myCommonManager.myStatus.ItemCd2 = (ushort)((myCommonManager.myStatus.ItemCd2 == rItem.ItemCd) ? 0 : rItem.ItemCd);
                 break;
 
-            case 5:
+            case (int)CommonFunction.ItemKbnEnum.Wear:
                 myCommonManager.myStatus.ItemCd3 = (ushort)((myCommonManager.myStatus.ItemCd3 == rItem.ItemCd) ? 0 : rItem.ItemCd);
                 break;
 
-            case 6:
+            case (int)CommonFunction.ItemKbnEnum.Bottoms:
                 myCommonManager.myStatus.ItemCd4 = (ushort)((myCommonManager.myStatus.ItemCd4 == rItem.ItemCd) ? 0 : rItem.ItemCd);
                 break;
 
-            case 7:
+            case (int)CommonFunction.ItemKbnEnum.Shoes:
                 myCommonManager.myStatus.ItemCd5 = (ushort)((myCommonManager.myStatus.ItemCd5 == rItem.ItemCd) ? 0 : rItem.ItemCd);
                 break;
 
@@ -809,19 +809,19 @@ public partial class HomeManager : ManagerBase
         yield return null;
         switch (rItem.ItemKbn)
         {
-            case 3:
+            case (int)CommonFunction.ItemKbnEnum.Wig:
                 this.myChara.LoadSprite_Wig(rItem);
                 break;
-            case 4:
+            case (int)CommonFunction.ItemKbnEnum.Eye:
                 this.myChara.LoadSprite_Eye(rItem);
                 break;
-            case 5:
+            case (int)CommonFunction.ItemKbnEnum.Wear:
                 this.myChara.LoadSpriteMesh(rItem);
                 break;
-            case 6:
+            case (int)CommonFunction.ItemKbnEnum.Bottoms:
                 this.myChara.LoadSprite_Bottoms(rItem);
                 break;
-            case 7:
+            case (int)CommonFunction.ItemKbnEnum.Shoes:
                 this.myChara.LoadSprite_Shoes(rItem);
                 break;
             default:
@@ -931,16 +931,16 @@ public partial class HomeManager : ManagerBase
             SetEquipItems();
 
             // 歌唱力の染料を使用する(植物)
-            int senryoCd = 10003;
+            int senryoCd = (int)CommonFunction.ItemCdEnum.VoiceSenryo;
             if (seedKbn == 2)
             {
                 // ビジュアルの染料を使用する(植物)
-                senryoCd = 10004;
+                senryoCd = (int)CommonFunction.ItemCdEnum.VisualSenryo;
             }
             if (seedKbn == 3)
             {
                 // ダンスの染料を使用する(植物)
-                senryoCd = 10005;
+                senryoCd = (int)CommonFunction.ItemCdEnum.DanceSenryo;
             }
             // 削除
             isProcessingDeleteDatas = true;

@@ -792,17 +792,17 @@ public partial class HomeManager : ManagerBase
             case CommonFunction.ConfirmMode.GrowPlusItem:
                 CommonManager.IsUpdatingData = false;
                 CommonManager.IsBusy = false;
-                StartCoroutine(DoUseItem(30014));
+                StartCoroutine(DoUseItem((int)CommonFunction.ItemCdEnum.TapGrowPlus_Inst));
                 return;
             case CommonFunction.ConfirmMode.GrowUpItem:
                 CommonManager.IsUpdatingData = false;
                 CommonManager.IsBusy = false;
-                StartCoroutine(DoUseItem(30015));
+                StartCoroutine(DoUseItem((int)CommonFunction.ItemCdEnum.GrowSpeedUp_Inst));
                 return;
             case CommonFunction.ConfirmMode.PriceUpItem:
                 CommonManager.IsUpdatingData = false;
                 CommonManager.IsBusy = false;
-                StartCoroutine(DoUseItem(30016));
+                StartCoroutine(DoUseItem((int)CommonFunction.ItemCdEnum.PriceUp_Inst));
                 return;
             case CommonFunction.ConfirmMode.SnsShare:
                 CommonManager.IsUpdatingData = false;

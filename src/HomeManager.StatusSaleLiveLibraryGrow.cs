@@ -347,13 +347,13 @@ public partial class HomeManager : ManagerBase
 				RITEM recRITEM = objs [i].recRITEM;
 
 				switch (recRITEM.ItemCd) {
-				case 10000:
+				case (int)CommonFunction.ItemCdEnum.PriceUpCoupon_5:
 					nagareRate += 0.05f * SelNum;
 					break;
-				case 10001:
+				case (int)CommonFunction.ItemCdEnum.PriceUpCoupon_10:
 					nagareRate += 0.10f * SelNum;
 					break;
-				case 10002:
+				case (int)CommonFunction.ItemCdEnum.PriceUpCoupon_15:
 					nagareRate += 0.15f * SelNum;
 					break;
 				default:

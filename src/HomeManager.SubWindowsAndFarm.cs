@@ -296,9 +296,9 @@ public partial class HomeManager : ManagerBase
             myCommonManager.myTStatus.usingItem != null && 
             myCommonManager.myTStatus.usingItem.Count > 0)
         {
-            EUSING rec30014 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == 30014);
-            EUSING rec30015 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == 30015);
-            EUSING rec30016 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == 30016);
+            EUSING rec30014 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.TapGrowPlus_Inst);
+            EUSING rec30015 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.GrowSpeedUp_Inst);
+            EUSING rec30016 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.PriceUp_Inst);
 
             // Every active boost item loses one second per tick, whether or not it is displayed.
             for (int i = 0; i < myCommonManager.myTStatus.usingItem.Count; i++)
@@ -338,7 +338,7 @@ public partial class HomeManager : ManagerBase
     public void SetUneState()
     {
         // The third row of plots is shown only when item 30002 is held.
-        EITEM rec = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == 30002);
+        EITEM rec = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.UnePlus);
 
         if (rec != null && rec.ItemCd > 0)
         {
@@ -475,9 +475,9 @@ public partial class HomeManager : ManagerBase
 
         if (!isShow) { return; }
 
-        EUSING rec30014 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == 30014);
-        EUSING rec30015 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == 30015);
-        EUSING rec30016 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == 30016);
+        EUSING rec30014 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.TapGrowPlus_Inst);
+        EUSING rec30015 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.GrowSpeedUp_Inst);
+        EUSING rec30016 = myCommonManager.myTStatus.usingItem.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.PriceUp_Inst);
         // A record with ItemCd 0 is treated as absent.
         if (rec30014 != null && rec30014.ItemCd == 0) { rec30014 = null; }
         if (rec30015 != null && rec30015.ItemCd == 0) { rec30015 = null; }

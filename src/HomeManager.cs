@@ -413,9 +413,9 @@ public partial class HomeManager : ManagerBase
     {
         // Only these three item codes are tracked as items currently in use.
         List<int> using_itemNos = new List<int>();
-        using_itemNos.Add(30014);
-        using_itemNos.Add(30015);
-        using_itemNos.Add(30016);
+        using_itemNos.Add((int)CommonFunction.ItemCdEnum.TapGrowPlus_Inst);
+        using_itemNos.Add((int)CommonFunction.ItemCdEnum.GrowSpeedUp_Inst);
+        using_itemNos.Add((int)CommonFunction.ItemCdEnum.PriceUp_Inst);
         //使用中アイテムを参照渡し
         string strWhere = CommonFunction.CreateSql_Where(using_itemNos, "ItemCd");
         myCommonManager.myTStatus.usingItem = myDBManager.SelectEUsingList(strWhere);
@@ -910,18 +910,18 @@ public partial class HomeManager : ManagerBase
     private void SetHoldItemDatas()
     {
         List<int> itemIds = new List<int>();
-        itemIds.Add(30001);
-        itemIds.Add(30002);
-        itemIds.Add(30003);
-        itemIds.Add(30004);
-        itemIds.Add(30005);
-        itemIds.Add(30006);
-        itemIds.Add(30008);
-        itemIds.Add(30009);
-        itemIds.Add(30010);
-        itemIds.Add(30011);
-        itemIds.Add(30012);
-        itemIds.Add(30013);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.DeleteAd);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.UnePlus);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.TapGrowPlus);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.TanaPlus);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.GrowSpeedUp);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.PriceUp);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.ReduceUp);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.CostCutUp);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.BaketuUp);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.ShopTimeCut);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.WidthUp);
+        itemIds.Add((int)CommonFunction.ItemCdEnum.GyaraUp);
         string strWhere = CommonFunction.CreateSql_Where(itemIds, "ItemCd");
         // Held items are ordered by ItemCd and then SeqNo. Code 30007 is not in the query list, so
         // it is never loaded here.
@@ -937,7 +937,7 @@ public partial class HomeManager : ManagerBase
     /// </summary>
     public void SetBoxImage()
     {
-        EITEM recE = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == 30010);
+        EITEM recE = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.BaketuUp);
         // The harvest box picture depends only on whether item 30010 is held, and any other state
         // shows the fallback sprite.
         if (recE != null && recE.ItemCd > 0)

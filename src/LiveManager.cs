@@ -1011,17 +1011,17 @@ public class LiveManager : ManagerBase
             if (rNum2 == 1)
             {
                 //　エンジェルAグミ
-                return 900;
+                return (int)CommonFunction.ItemCdEnum.VoiceSeeds;
             }
             else if (rNum2 == 2)
             {
                 // エンジェルBグミ
-                return 901;
+                return (int)CommonFunction.ItemCdEnum.VisualSeeds;
             }
             else if (rNum2 == 3)
             {
                 // バリアグミ
-                return 902;
+                return (int)CommonFunction.ItemCdEnum.DanceSeeds;
             }
         }
 
@@ -1030,31 +1030,31 @@ public class LiveManager : ManagerBase
         rNum += 7;
         if (r >= 100 - rNum)
         {
-            return 10006;
+            return (int)CommonFunction.ItemCdEnum.Hiryo_10;
         }
         
         rNum += 3;
         if (r >= 100 - rNum)
         {
-            return 10006;
+            return (int)CommonFunction.ItemCdEnum.Hiryo_10;
         }
 
         rNum += 8;
         if (r >= 100 - rNum)
         {
-            return 10000;
+            return (int)CommonFunction.ItemCdEnum.PriceUpCoupon_5;
         }
 
         rNum += 4;
         if (r >= 100 - rNum)
         {
-            return 10001;
+            return (int)CommonFunction.ItemCdEnum.PriceUpCoupon_10;
         }
 
         rNum += 2;
         if (r >= 100 - rNum)
         {
-            return 10002;
+            return (int)CommonFunction.ItemCdEnum.PriceUpCoupon_15;
         }
         #endregion
 
@@ -2236,7 +2236,7 @@ public class LiveManager : ManagerBase
 
         int efCatcher = GetSavedOptionValue(CommonFunction.C_SaveKey_Option_Catcher);
 
-        EITEM chkRec = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == 30012);
+        EITEM chkRec = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.WidthUp);
         // The catcher toggle is forced OFF without item 30012, but a saved ON value is kept for
         // when the item is held.
         if(chkRec == null || chkRec.ItemCd == 0)
@@ -2274,7 +2274,7 @@ public class LiveManager : ManagerBase
 
         int efCatcher = GetSavedOptionValue(CommonFunction.C_SaveKey_Option_Catcher);
 
-        EITEM chkRec = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == 30012);
+        EITEM chkRec = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.WidthUp);
         if(chkRec == null || chkRec.ItemCd == 0)
         {
             objCatcher.SetActive(false);

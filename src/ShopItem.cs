@@ -111,12 +111,12 @@ public class ShopItem : MonoBehaviour
 		bool isS = false;
 
 		//種
-		if(tRITEM.ItemKbn == 1)
+		if(tRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Seed)
 		{
 			isS = true;
 		}
 		//トマト，とうがらし，スイカ（人参）
-		if(tRITEM.ItemCd == 900 || tRITEM.ItemCd == 901 || tRITEM.ItemCd == 902)
+		if(tRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.VoiceSeeds || tRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.VisualSeeds || tRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.DanceSeeds)
 		{
 			isS = true;
 		}
@@ -139,7 +139,7 @@ public class ShopItem : MonoBehaviour
 			}
 		}else{
 			//ニンジンパック（と思われる２倍へいは無し
-			if(dat.recRITEM.IconNo == 30010 || dat.recRITEM.ItemKbn == 4)
+			if(dat.recRITEM.IconNo == 30010 || dat.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Eye)
 			{
 				imgIcon.sprite = Resources.Load<Sprite> ("item/img_item" + dat.recRITEM.IconNo.ToString() + "_x32");
 			}else{
@@ -178,7 +178,7 @@ public class ShopItem : MonoBehaviour
 		imgRarelity4.gameObject.SetActive(false);
 		imgRarelity5.gameObject.SetActive(false);
 		//インスタ枠いらない
-		if(tRITEM.ItemKbn != 9 && tRITEM.ItemKbn != 10)
+		if(tRITEM.ItemKbn != (int)CommonFunction.ItemKbnEnum.SpecialItem && tRITEM.ItemKbn != (int)CommonFunction.ItemKbnEnum.Other)
 		{
 			CommonFunction.SetRarelity(tRITEM.RareKbn,imgRarelity1,imgRarelity2,imgRarelity3,imgRarelity4,imgRarelity5);
 		}
@@ -208,7 +208,7 @@ public class ShopItem : MonoBehaviour
 				soldOut = true;
 			}
 		}
-		if(myData.recRITEM.ItemCd == 30009 || myData.recRITEM.ItemCd == 30011)
+		if(myData.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.CostCutUp || myData.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.ShopTimeCut)
 		{
 			//WEDDING SET（クリスマスはまだない）は1回しか買えない
 			if (myData.recEITEM != null && myData.recEITEM.SeqNo == 3) {

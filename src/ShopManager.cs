@@ -179,7 +179,7 @@ public class ShopManager : ManagerBase
         isExtractTana = false;
         // The fourth shelf is shown only if item 30004 is among the held items; a record with
         // ItemCd 0 or less counts as not held.
-        EITEM recTmp = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == 30004);
+        EITEM recTmp = myCommonManager.myTStatus.HoldItems.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.TanaPlus);
         if (recTmp != null && recTmp.ItemCd > 0)
         {
             isExtractTana = true;
@@ -622,22 +622,22 @@ public class ShopManager : ManagerBase
         switch (shopKbn)
         {
             case ShopKbnEnum.Costume:
-                kbnList.Add(3);
-                kbnList.Add(4);
-                kbnList.Add(5);
-                kbnList.Add(6);
-                kbnList.Add(7);
+                kbnList.Add((int)CommonFunction.ItemKbnEnum.Wig);
+                kbnList.Add((int)CommonFunction.ItemKbnEnum.Eye);
+                kbnList.Add((int)CommonFunction.ItemKbnEnum.Wear);
+                kbnList.Add((int)CommonFunction.ItemKbnEnum.Bottoms);
+                kbnList.Add((int)CommonFunction.ItemKbnEnum.Shoes);
                 break;
 
 
             case ShopKbnEnum.Seed:
-                kbnList.Add(1);
+                kbnList.Add((int)CommonFunction.ItemKbnEnum.Seed);
                 break;
 
 
             case ShopKbnEnum.Item:
-                kbnList.Add(9);
-                kbnList.Add(10);
+                kbnList.Add((int)CommonFunction.ItemKbnEnum.SpecialItem);
+                kbnList.Add((int)CommonFunction.ItemKbnEnum.Other);
                 // Opening or rebuilding the item shop always starts on page 1.
                 nowPage = 1;
                 break;
@@ -686,9 +686,9 @@ public class ShopManager : ManagerBase
             RITEM recDanceSeed = null;
 
 
-            recVoiceSeed = itemList.Find(val => val.ItemCd == 900);
-            recVisualSeed = itemList.Find(val => val.ItemCd == 901);
-            recDanceSeed = itemList.Find(val => val.ItemCd == 902);
+            recVoiceSeed = itemList.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.VoiceSeeds);
+            recVisualSeed = itemList.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.VisualSeeds);
+            recDanceSeed = itemList.Find(val => val.ItemCd == (int)CommonFunction.ItemCdEnum.DanceSeeds);
 
             if (recVoiceSeed != null)
             {
@@ -1232,7 +1232,7 @@ public class ShopManager : ManagerBase
 
 
                         // Description text
-                        if (cls.recRITEM.ItemCd == 30000)
+                        if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.ChangeOr)
                         {
                             long mny = CommonFunction.GetMoney(myCommonManager);
                             cls.recRITEM.Description = string.Format(cls.recRITEM.Description, mny.ToString("##,##0"));
@@ -1245,7 +1245,7 @@ public class ShopManager : ManagerBase
                         // is loaded at most once per refresh.
                         switch (cls.recRITEM.ItemKbn)
                         {
-                            case 9:
+                            case (int)CommonFunction.ItemKbnEnum.SpecialItem:
                                 if (sprPriceSeedMyself == null)
                                 {
                                     sprPriceSeedMyself = Resources.Load<Sprite>("item/img_item20000_x16");
@@ -1254,7 +1254,7 @@ public class ShopManager : ManagerBase
                                 break;
 
 
-                            case 10:
+                            case (int)CommonFunction.ItemKbnEnum.Other:
                                 if (sprPriceSeed == null)
                                 {
                                     sprPriceSeed = Resources.Load<Sprite>("item/img_item20002_x16");
@@ -1267,9 +1267,9 @@ public class ShopManager : ManagerBase
                                 // In case of specific ID, Change the following in order to be unified by Seed
                                 if (shopKbn == ShopKbnEnum.Item)
                                 {
-                                    if (cls.recRITEM.ItemCd == 900
-                                        || cls.recRITEM.ItemCd == 901
-                                         || cls.recRITEM.ItemCd == 902)
+                                    if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.VoiceSeeds
+                                        || cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.VisualSeeds
+                                         || cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.DanceSeeds)
                                     {
                                         cls.recRITEM.Price = 3;
                                         if (sprPriceSeedMyself == null)
@@ -1896,11 +1896,11 @@ public class ShopManager : ManagerBase
         // The held amount has three sources. Most items count their EITEM rows. Code 30000 shows
         // the gold balance and ItemKbn 10 the seed balance, each cast to int. ChangeBuyCount later
         // reads this number back from the label.
-        if (cls.recRITEM.ItemKbn != 10 && cls.recRITEM.ItemCd != 30000)
+        if (cls.recRITEM.ItemKbn != (int)CommonFunction.ItemKbnEnum.Other && cls.recRITEM.ItemCd != (int)CommonFunction.ItemCdEnum.ChangeOr)
         {
             holdCnt = myDBManager.SelectInt(" select count(*) from EITEM where ItemCd = " + cls.recRITEM.ItemCd.ToString() + " ");
         }
-        else if (cls.recRITEM.ItemCd == 30000)
+        else if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.ChangeOr)
         {
             holdCnt = (int)myCommonManager.myStatus.Money;
         }
@@ -1910,11 +1910,11 @@ public class ShopManager : ManagerBase
         }
         cls.holdCount = holdCnt;
         txtBuyWindow_HoldNum.text = holdCnt.ToString("##,##0");
-        if (cls.recRITEM.ItemKbn == 10)
+        if (cls.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Other)
         {
             txtBuyWindow_HoldNum.text += " 個";
         }
-        if (cls.recRITEM.ItemCd == 30000)
+        if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.ChangeOr)
         {
             txtBuyWindow_HoldNum.text += " オル";
         }
@@ -1941,17 +1941,17 @@ public class ShopManager : ManagerBase
         switch (cls.recRITEM.ItemKbn)
         {
             // Costume
-            case 3:
-            case 4:
-            case 5:
-            case 6:
-            case 7:
+            case (int)CommonFunction.ItemKbnEnum.Wig:
+            case (int)CommonFunction.ItemKbnEnum.Eye:
+            case (int)CommonFunction.ItemKbnEnum.Wear:
+            case (int)CommonFunction.ItemKbnEnum.Bottoms:
+            case (int)CommonFunction.ItemKbnEnum.Shoes:
                 txtBuyWindow_Description.text = txtBuyWindow_Description.text + "\r\n" + CommonFunction.GetCostumeAbilitySimple(cls.recRITEM.ItemKbn, cls.recRITEM, myCommonManager.myTStatus);
                 break;
 
 
             // Seed
-            case 1:
+            case (int)CommonFunction.ItemKbnEnum.Seed:
                 // Description
                 if (cls.recRITEM_Next != null)
                 {
@@ -2009,72 +2009,72 @@ public class ShopManager : ManagerBase
         switch (cls.recRITEM.ItemKbn)
         {
             // Costume
-            case 3:
-            case 4:
-            case 5:
-            case 6:
-            case 7:
+            case (int)CommonFunction.ItemKbnEnum.Wig:
+            case (int)CommonFunction.ItemKbnEnum.Eye:
+            case (int)CommonFunction.ItemKbnEnum.Wear:
+            case (int)CommonFunction.ItemKbnEnum.Bottoms:
+            case (int)CommonFunction.ItemKbnEnum.Shoes:
                 // Active the try button
                 btnBuyWindow_Sichaku.gameObject.SetActive(true);
                 break;
 
 
             // Seed
-            case 1:
+            case (int)CommonFunction.ItemKbnEnum.Seed:
                 addButtonsFlg = true;
                 break;
 
 
-            case 9:
-                if (cls.recRITEM.ItemCd == 30003)
+            case (int)CommonFunction.ItemKbnEnum.SpecialItem:
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.TapGrowPlus)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30005)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.GrowSpeedUp)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30006)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.PriceUp)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30007)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.ExpCostCut)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30008)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.ReduceUp)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30009)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.CostCutUp)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30010)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.BaketuUp)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30011)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.ShopTimeCut)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30013)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.GyaraUp)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30014)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.TapGrowPlus_Inst)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30015)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.GrowSpeedUp_Inst)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30016)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.PriceUp_Inst)
                 {
                     addButtonsFlg = true;
                 }
-                if (cls.recRITEM.ItemCd == 30017)
+                if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.HiryoFull)
                 {
                     addButtonsFlg = true;
                 }
@@ -2082,15 +2082,15 @@ public class ShopManager : ManagerBase
 
 
                 default:
-                    if (cls.recRITEM.ItemCd == 900)
+                    if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.VoiceSeeds)
                     {
                         addButtonsFlg = true;
                     }
-                    if (cls.recRITEM.ItemCd == 901)
+                    if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.VisualSeeds)
                     {
                         addButtonsFlg = true;
                     }
-                    if (cls.recRITEM.ItemCd == 902)
+                    if (cls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.DanceSeeds)
                     {
                         addButtonsFlg = true;
                     }
@@ -2231,7 +2231,7 @@ public class ShopManager : ManagerBase
         // Changing the label format in ShowDetailWindow changes this number. The red color tag
         // added for sold-out items is not removed, but the buttons are locked in that case. For a
         // seed pack and 30000 the label shows a balance, not a count, so nothing is held back.
-        if (txtBuyWindow_HoldNum.gameObject.activeSelf && tmpCls.recRITEM.ItemKbn != 10 && tmpCls.recRITEM.ItemCd != 30000)
+        if (txtBuyWindow_HoldNum.gameObject.activeSelf && tmpCls.recRITEM.ItemKbn != (int)CommonFunction.ItemKbnEnum.Other && tmpCls.recRITEM.ItemCd != (int)CommonFunction.ItemCdEnum.ChangeOr)
         {
             holdCnt = CommonFunction.ToInt(txtBuyWindow_HoldNum.text.Replace(",", string.Empty).Replace(" ", string.Empty).Replace("オル", string.Empty).Replace("個", string.Empty));
         }
@@ -2336,7 +2336,7 @@ public class ShopManager : ManagerBase
         long totalVal = CommonFunction.ToInt(txtBuyWindow_Total.text.Replace(",", string.Empty));
         // ItemKbn 10 is handed to the shared manager's BuyItem, with no balance check in this
         // screen.
-        if (tmpCls.recRITEM.ItemKbn == 10)
+        if (tmpCls.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Other)
         {
             // Special item
             objBuyWindow.SetActive(false);
@@ -2345,7 +2345,7 @@ public class ShopManager : ManagerBase
         }
         // Which balance is checked must match the one BuyItem deducts. ItemKbn 9, and codes
         // 900–902 in the item shop, use seeds; everything else uses gold.
-        if (tmpCls.recRITEM.ItemKbn == 9)
+        if (tmpCls.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.SpecialItem)
         {
             // Paid with seeds
             if (myCommonManager.myStatus.Seed < totalVal)
@@ -2360,9 +2360,9 @@ public class ShopManager : ManagerBase
             // In case of specific ID, click the buying process in order to align the value of Seed
             if (nowShopKbn == ShopKbnEnum.Item)
             {
-                if (tmpCls.recRITEM.ItemCd == 900
-                    || tmpCls.recRITEM.ItemCd == 901
-                    || tmpCls.recRITEM.ItemCd == 902)
+                if (tmpCls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.VoiceSeeds
+                    || tmpCls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.VisualSeeds
+                    || tmpCls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.DanceSeeds)
                 {
                     if (myCommonManager.myStatus.Seed < totalVal)
                     {
@@ -2419,7 +2419,7 @@ public class ShopManager : ManagerBase
 
 
         // Exchange seeds for money
-        if (rec.ItemCd == 30000)
+        if (rec.ItemCd == (int)CommonFunction.ItemCdEnum.ChangeOr)
         {
             // Money to receive
             long payout = CommonFunction.GetMoney(myCommonManager);
@@ -2475,11 +2475,11 @@ public class ShopManager : ManagerBase
 
         switch (tmpCls.recRITEM.ItemKbn)
         {
-            case 10:
+            case (int)CommonFunction.ItemKbnEnum.Other:
                 break;
 
 
-            case 9:
+            case (int)CommonFunction.ItemKbnEnum.SpecialItem:
                 // In case of special items operate necessary process for the item, paid with seeds
                 BuySpecialItems(tmpCls.recRITEM.ItemCd);
                 myCommonManager.myStatus.Seed = myCommonManager.myStatus.Seed - price;
@@ -2491,9 +2491,9 @@ public class ShopManager : ManagerBase
                 // In case of specific ID, click the buying process in order to align the value of Seed                
                 if (nowShopKbn == ShopKbnEnum.Item)
                 {
-                    if (tmpCls.recRITEM.ItemCd == 900
-                        || tmpCls.recRITEM.ItemCd == 901
-                        || tmpCls.recRITEM.ItemCd == 902)
+                    if (tmpCls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.VoiceSeeds
+                        || tmpCls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.VisualSeeds
+                        || tmpCls.recRITEM.ItemCd == (int)CommonFunction.ItemCdEnum.DanceSeeds)
                     {
                         myCommonManager.myStatus.Seed = myCommonManager.myStatus.Seed - price;
                     }
@@ -2646,27 +2646,27 @@ public class ShopManager : ManagerBase
             // Costume wearing change
             switch (tmpCls.recRITEM.ItemKbn)
             {
-                case 3:
+                case (int)CommonFunction.ItemKbnEnum.Wig:
                     cls.LoadSprite_Wig(tmpCls.recRITEM);
                     break;
 
 
-                case 4:
+                case (int)CommonFunction.ItemKbnEnum.Eye:
                     cls.LoadSprite_Eye(tmpCls.recRITEM);
                     break;
 
 
-                case 5:
+                case (int)CommonFunction.ItemKbnEnum.Wear:
                     cls.LoadSpriteMesh(tmpCls.recRITEM);
                     break;
 
 
-                case 6:
+                case (int)CommonFunction.ItemKbnEnum.Bottoms:
                     cls.LoadSprite_Bottoms(tmpCls.recRITEM);
                     break;
 
 
-                case 7:
+                case (int)CommonFunction.ItemKbnEnum.Shoes:
                     cls.LoadSprite_Shoes(tmpCls.recRITEM);
                     break;
 
