@@ -432,7 +432,7 @@ public class DBManager : MonoBehaviour
         double atk = 2;
         double spd = 1;
         double rate = 1;
-        if (((int)level % 2) != 0)
+        if ((level % 2) != 0)
             rate = 0;
 
         // Level 1 or lower skips the loop and returns the starting values: Exp 100, ATK 2, SPD 1.

@@ -1020,7 +1020,7 @@ public partial class HomeManager : ManagerBase
         }
 
         objSeedControls.objSubWindow_Seed.SetActive(true);
-        ((TMP_Text)objSubWindowControls.txtSubWindowTitle).text = "タネを植える";
+        objSubWindowControls.txtSubWindowTitle.text = "タネを植える";
 
         myCommonManager.ShowTutorialWindow(CommonFunction.TutorialCd.Seed, objCommonControls.tranLastCanvas, this);
         objItemListControls.objLoading.SetActive(false);

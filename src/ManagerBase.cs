@@ -314,7 +314,7 @@ public class ManagerBase : MonoBehaviour
             return null;
         }
 
-        var wkCharObjects = (GameObject)Instantiate(prefabs, tranParent);
+        var wkCharObjects = Instantiate(prefabs, tranParent);
         if (wkCharObjects == null)
         {
             return null;

@@ -857,8 +857,8 @@ public class OpeningManager : ManagerBase
 
     private void ToYellow()
     {
-        iTween.ValueTo(gameObject, iTween.Hash("from", (object)130f, "to", (object)255f,
-            "time", (object)0.6f,
+        iTween.ValueTo(gameObject, iTween.Hash("from", 130f, "to", 255f,
+            "time", 0.6f,
             "onupdate", "SetValue",
             "oncomplete", "ToWhite",
             "oncompletetarget", gameObject));
@@ -867,8 +867,8 @@ public class OpeningManager : ManagerBase
 
     private void ToWhite()
     {
-        iTween.ValueTo(gameObject, iTween.Hash("from", (object)255f, "to", (object)130f,
-            "time", (object)0.6f,
+        iTween.ValueTo(gameObject, iTween.Hash("from", 255f, "to", 130f,
+            "time", 0.6f,
             "onupdate", "SetValue",
             "oncomplete", "ToYellow",
             "oncompletetarget", gameObject));

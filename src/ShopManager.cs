@@ -228,7 +228,7 @@ public class ShopManager : ManagerBase
         {
             // The prefab must already be loaded by SetInitialData; this runs once per shelf and
             // adds three ShopItem managers each time.
-            GameObject objOne = Instantiate(objPrefab_Item) as GameObject;
+            GameObject objOne = Instantiate(objPrefab_Item);
             objOne.transform.SetParent(objTana.transform, false);
 
             // add item manager in list in order to operate later on
