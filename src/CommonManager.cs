@@ -877,11 +877,11 @@ public class CommonManager : ManagerBase
         }
 
         //if succeeded, update realtime
-        JsonRecClass hoge = JsonUtility.FromJson<JsonRecClass>(www.text);
+        JsonRecClass jsonRec = JsonUtility.FromJson<JsonRecClass>(www.text);
 
         //convert unixtime to jstTime.
         myRealTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-        myRealTime = myRealTime.AddSeconds(hoge.st);
+        myRealTime = myRealTime.AddSeconds(jsonRec.st);
         myRealTime = myRealTime.AddHours(9);
 
         Debug.Log("Get Time : " + myRealTime);
