@@ -282,7 +282,7 @@ namespace UnityEngine
                     {
                         // "/a/b" is an object of the same file; any other path is a prefab in Resources/.
                         GameObject target = s.StartsWith("/") ? FindPath(s, ctx) : LoadTemplate(s);
-                        return type == typeof(GameObject) ? target : (object)target.components.FirstOrDefault(c => type.IsInstanceOfType(c));
+                        return type == typeof(GameObject) ? target : target.components.FirstOrDefault(c => type.IsInstanceOfType(c));
                     }
                     return Convert(s, type);
                 case JsonValueKind.Array:
