@@ -2336,7 +2336,7 @@ public class ShopManager : ManagerBase
         long totalVal = CommonFunction.ToInt(txtBuyWindow_Total.text.Replace(",", string.Empty));
         // ItemKbn 10 is handed to the shared manager's BuyItem, with no balance check in this
         // screen.
-        if (tmpCls.recRITEM.ItemKbn == (int)CommonFunction.ItemKbnEnum.Other)
+        if (tmpCls.recRITEM.ItemKbn == 10)
         {
             // Special item
             objBuyWindow.SetActive(false);
